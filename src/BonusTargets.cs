@@ -226,11 +226,11 @@ namespace JoustingGame
 
                 foreach (ModelMesh mesh in target.Meshes)
                 {
-                    foreach (Effect effect in mesh.Effects)
+                    foreach (SkinnedEffect effect in mesh.Effects)
                     {
-                        effect.Parameters["Bones"].SetValue(bones);
-                        effect.Parameters["View"].SetValue(world);
-                        effect.Parameters["Projection"].SetValue(projection);
+                        effect.SetBoneTransforms(bones);
+                        effect.View = world;
+                        effect.Projection = projection;
                     }
                     mesh.Draw();
                 }

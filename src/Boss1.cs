@@ -412,11 +412,11 @@ namespace JoustingGame
 
             foreach (ModelMesh mesh in Airship.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(bones);
-                    effect.Parameters["View"].SetValue(modelTransforms);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.SetBoneTransforms(bones);
+                    effect.View = modelTransforms;
+                    effect.Projection = projection;
                 }
 
                 mesh.Draw();
@@ -432,11 +432,11 @@ namespace JoustingGame
                 Matrix projectionPeddler = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1.0f, farPlaneDist); 
                 foreach (ModelMesh mesh in peddler.Meshes)
                 {
-                    foreach (Effect effect in mesh.Effects)
+                    foreach (SkinnedEffect effect in mesh.Effects)
                     {
-                        effect.Parameters["Bones"].SetValue(bonesPeddler);
-                        effect.Parameters["View"].SetValue(modTransPeddler);
-                        effect.Parameters["Projection"].SetValue(projectionPeddler);
+                        effect.SetBoneTransforms(bonesPeddler);
+                        effect.View = modTransPeddler;
+                        effect.Projection = projectionPeddler;
                     }
 
                     mesh.Draw();
@@ -451,11 +451,11 @@ namespace JoustingGame
                 Matrix projectionPeddler = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1.0f, farPlaneDist); 
                 foreach (ModelMesh mesh in peddler.Meshes)
                 {
-                    foreach (Effect effect in mesh.Effects)
+                    foreach (SkinnedEffect effect in mesh.Effects)
                     {
-                        effect.Parameters["Bones"].SetValue(bonesPeddler);
-                        effect.Parameters["View"].SetValue(modTransPeddler);
-                        effect.Parameters["Projection"].SetValue(projectionPeddler);
+                        effect.SetBoneTransforms(bonesPeddler);
+                        effect.View = modTransPeddler;
+                        effect.Projection = projectionPeddler;
                     }
 
                     mesh.Draw();

@@ -554,12 +554,12 @@ namespace JoustingGame
 
             foreach (ModelMesh mesh in horse.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(boneTransforms);
+                    effect.SetBoneTransforms(boneTransforms);
                     // set the matrices
-                    effect.Parameters["View"].SetValue(world);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.View = world;
+                    effect.Projection = projection;
                 }
                 mesh.Draw();
             }
@@ -574,12 +574,12 @@ namespace JoustingGame
 
             foreach (ModelMesh mesh in numberTwo.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(boneTransforms);
+                    effect.SetBoneTransforms(boneTransforms);
                     // set the matrices
-                    effect.Parameters["View"].SetValue(worldSol);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.View = worldSol;
+                    effect.Projection = projection;
                 }
                 mesh.Draw();
             }

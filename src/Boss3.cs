@@ -637,11 +637,11 @@ namespace JoustingGame
             foreach (ModelMesh mesh in horse.Meshes)
             {
 
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(objectTransform);
-                    effect.Parameters["View"].SetValue(viewHorse);
-                    effect.Parameters["Projection"].SetValue(projectionHorse);
+                    effect.SetBoneTransforms(objectTransform);
+                    effect.View = viewHorse;
+                    effect.Projection = projectionHorse;
                 }
 
                 mesh.Draw();
@@ -655,11 +655,11 @@ namespace JoustingGame
             foreach (ModelMesh mesh in horse.Meshes)
             {
 
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(objectTransform);
-                    effect.Parameters["View"].SetValue(viewHorse2);
-                    effect.Parameters["Projection"].SetValue(projectionHorse);
+                    effect.SetBoneTransforms(objectTransform);
+                    effect.View = viewHorse2;
+                    effect.Projection = projectionHorse;
                 }
 
                 mesh.Draw();
@@ -684,11 +684,11 @@ namespace JoustingGame
             foreach (ModelMesh mesh in numberTwo.Meshes)
             {
 
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(objectTransform);
-                    effect.Parameters["View"].SetValue(viewNumberTwo);
-                    effect.Parameters["Projection"].SetValue(projectionHorse);
+                    effect.SetBoneTransforms(objectTransform);
+                    effect.View = viewNumberTwo;
+                    effect.Projection = projectionHorse;
                 }
 
                 mesh.Draw();

@@ -401,14 +401,14 @@ namespace JoustingGame
 
             foreach (ModelMesh mesh in wizzard.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
                     // The skinned effect takes alpha for the fade and receives world and view
                     // combined in one View matrix.
-                    effect.Parameters["alpha"].SetValue(alpha);
-                    effect.Parameters["Bones"].SetValue(bones);
-                    effect.Parameters["View"].SetValue(world);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.Alpha = alpha;
+                    effect.SetBoneTransforms(bones);
+                    effect.View = world;
+                    effect.Projection = projection;
                 }
                 mesh.Draw(); // draw wizard
             }

@@ -531,11 +531,11 @@ namespace JoustingGame
                                     1.0f, farPlaneDist);
             foreach (ModelMesh mesh in horse.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(transformsHorse);
-                    effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.SetBoneTransforms(transformsHorse);
+                    effect.View = view;
+                    effect.Projection = projection;
                 }
                 mesh.Draw();
             }
@@ -549,11 +549,11 @@ namespace JoustingGame
             
             foreach (ModelMesh mesh in numberTwo.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(transforms);
-                    effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.SetBoneTransforms(transforms);
+                    effect.View = view;
+                    effect.Projection = projection;
                 }
                 mesh.Draw();
             }

@@ -373,10 +373,10 @@ namespace JoustingGame {
                     aspectRatio, 1, farPlaneDist);
 
             foreach (ModelMesh mesh in dragon.Meshes){
-                foreach (Effect effect in mesh.Effects){
-                    effect.Parameters["Bones"].SetValue(transforms);
-                    effect.Parameters["View"].SetValue(worldMatrix);
-                    effect.Parameters["Projection"].SetValue(perspective);
+                foreach (SkinnedEffect effect in mesh.Effects){
+                    effect.SetBoneTransforms(transforms);
+                    effect.View = worldMatrix;
+                    effect.Projection = perspective;
                 }
                 mesh.Draw();
             }

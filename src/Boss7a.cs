@@ -319,11 +319,11 @@ namespace JoustingGame {
             foreach (ModelMesh mesh in wizzard.Meshes) {
                 // The wizard's effect must expose alpha, Bones, View and Projection parameters, or
                 // these lookups fail.
-                foreach (Effect effect in mesh.Effects) {
-                    effect.Parameters["alpha"].SetValue(alpha);
-                    effect.Parameters["Bones"].SetValue(bones);
-                    effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(projection);
+                foreach (SkinnedEffect effect in mesh.Effects) {
+                    effect.Alpha = alpha;
+                    effect.SetBoneTransforms(bones);
+                    effect.View = view;
+                    effect.Projection = projection;
                 }
                 mesh.Draw();
             }

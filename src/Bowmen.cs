@@ -498,11 +498,11 @@ namespace JoustingGame
                         // Render the skinned mesh.
                         foreach (ModelMesh mesh in models.bowmenModel.Meshes)
                         {
-                            foreach (Effect effect in mesh.Effects)
+                            foreach (SkinnedEffect effect in mesh.Effects)
                             {
-                                effect.Parameters["Bones"].SetValue(bones);
-                                effect.Parameters["View"].SetValue(world);
-                                effect.Parameters["Projection"].SetValue(projection2);
+                                effect.SetBoneTransforms(bones);
+                                effect.View = world;
+                                effect.Projection = projection2;
                             }
                             mesh.Draw();
                         }

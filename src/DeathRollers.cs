@@ -150,7 +150,7 @@ namespace JoustingGame {
             animationPlayerMan = new AnimationPlayer(skinningDataMan);
             animationPlayerMan.StartClip(clipMan);
 
-            SkinningData skinningDataBall = models.man.Tag as SkinningData;
+            SkinningData skinningDataBall = models.ball.Tag as SkinningData;
             if (skinningDataBall == null)
                 throw new InvalidOperationException("This model does not contain a SkinningData tag.");
 
@@ -291,10 +291,10 @@ namespace JoustingGame {
 
                     // Render the skinned mesh.
                     foreach (ModelMesh mesh in models.ball.Meshes) {
-                        foreach (Effect effect in mesh.Effects) {
-                            effect.Parameters["Bones"].SetValue(bones2);
-                            effect.Parameters["View"].SetValue(view2);
-                            effect.Parameters["Projection"].SetValue(projection2);
+                        foreach (SkinnedEffect effect in mesh.Effects) {
+                            effect.SetBoneTransforms(bones2);
+                            effect.View = view2;
+                            effect.Projection = projection2;
                         }
 
                         mesh.Draw();
@@ -314,10 +314,10 @@ namespace JoustingGame {
 
                         // Render the skinned mesh.
                         foreach (ModelMesh mesh in models.man.Meshes) {
-                            foreach (Effect effect in mesh.Effects) {
-                                effect.Parameters["Bones"].SetValue(bones1);
-                                effect.Parameters["View"].SetValue(view1);
-                                effect.Parameters["Projection"].SetValue(projection1);
+                            foreach (SkinnedEffect effect in mesh.Effects) {
+                                effect.SetBoneTransforms(bones1);
+                                effect.View = view1;
+                                effect.Projection = projection1;
                             }
 
                             mesh.Draw();

@@ -274,8 +274,7 @@ namespace JoustingGame
 
             // Wrap addressing lets level textures with coordinates outside 0 to 1 repeat instead
             // of smearing their edge texels.
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            ScreenManager.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
 
             // The same level number and isLoaded guard as in Update decide what is drawn.
             if (level == 1)

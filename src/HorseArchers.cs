@@ -607,12 +607,12 @@ namespace JoustingGame
                         Matrix view = Matrix.CreateRotationX(MathHelper.PiOver2) * Matrix.CreateTranslation(pos[i]) * Matrix.CreateLookAt(cameraPos, cameraLookAt, Vector3.Up);
                         foreach (ModelMesh mesh in models.bowmen.Meshes)
                         {
-                            foreach (Effect effect in mesh.Effects)
+                            foreach (SkinnedEffect effect in mesh.Effects)
                             {
                                 // Pass bone transforms and camera matrices to the current effect.
-                                effect.Parameters["Bones"].SetValue(bones);
-                                effect.Parameters["View"].SetValue(view);
-                                effect.Parameters["Projection"].SetValue(projection);
+                                effect.SetBoneTransforms(bones);
+                                effect.View = view;
+                                effect.Projection = projection;
                             }
 
                             mesh.Draw();
@@ -624,12 +624,12 @@ namespace JoustingGame
                     //draw horse too
                     foreach (ModelMesh mesh in models.horse.Meshes)
                     {
-                        foreach (Effect effect in mesh.Effects)
+                        foreach (SkinnedEffect effect in mesh.Effects)
                         {
                             // Pass bone transforms and camera matrices to the current effect.
-                            effect.Parameters["Bones"].SetValue(bonesHorse);
-                            effect.Parameters["View"].SetValue(viewHorse);
-                            effect.Parameters["Projection"].SetValue(projection);
+                            effect.SetBoneTransforms(bonesHorse);
+                            effect.View = viewHorse;
+                            effect.Projection = projection;
                         }
 
                         mesh.Draw();

@@ -143,23 +143,23 @@ namespace JoustingGame
 
             foreach (ModelMesh meshKnight in models.knightModel.Meshes)
             {
-                foreach (Effect effectKnight in meshKnight.Effects)
+                foreach (SkinnedEffect effectKnight in meshKnight.Effects)
                 {
                     // Both light colours are written every frame, so the normal colours come back
                     // as soon as the flash ends.
                     if (shadeRed)
                     {
-                        effectKnight.Parameters["Light1Color"].SetValue(new Vector3(10.0f, 0.1f, 0.1f));
-                        effectKnight.Parameters["Light2Color"].SetValue(new Vector3(0.8f, 0, 0f));
+                        effectKnight.DirectionalLight0.DiffuseColor = new Vector3(10.0f, 0.1f, 0.1f);
+                        effectKnight.DirectionalLight1.DiffuseColor = new Vector3(0.8f, 0, 0f);
                     }
                     else
                     {
-                        effectKnight.Parameters["Light1Color"].SetValue(new Vector3(0.9f, 0.8f, 0.9f));
-                        effectKnight.Parameters["Light2Color"].SetValue(new Vector3(0.7f, 0.7f, 0.7f));
+                        effectKnight.DirectionalLight0.DiffuseColor = new Vector3(0.9f, 0.8f, 0.9f);
+                        effectKnight.DirectionalLight1.DiffuseColor = new Vector3(0.7f, 0.7f, 0.7f);
                     }
-                    effectKnight.Parameters["Bones"].SetValue(transformsKnight);
-                    effectKnight.Parameters["View"].SetValue(view);
-                    effectKnight.Parameters["Projection"].SetValue(projection);
+                    effectKnight.SetBoneTransforms(transformsKnight);
+                    effectKnight.View = view;
+                    effectKnight.Projection = projection;
                 }
                 meshKnight.Draw();
             }
@@ -173,11 +173,11 @@ namespace JoustingGame
             
             foreach (ModelMesh meshHorse in models.horse.Meshes)
             {
-                foreach (Effect effectHorse in meshHorse.Effects)
+                foreach (SkinnedEffect effectHorse in meshHorse.Effects)
                 {
-                    effectHorse.Parameters["Bones"].SetValue(transformsHorse);
-                    effectHorse.Parameters["View"].SetValue(view);
-                    effectHorse.Parameters["Projection"].SetValue(projection);
+                    effectHorse.SetBoneTransforms(transformsHorse);
+                    effectHorse.View = view;
+                    effectHorse.Projection = projection;
                 }
                 meshHorse.Draw();
             }

@@ -409,7 +409,7 @@ namespace JoustingGame {
             float alpha3 = 0.5f;
             // Blending is on only for the shadow passes and is turned off afterwards, so the lance
             // and HUD are drawn without it.
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            Game.GraphicsDevice.RenderState.AlphaBlendEnable = true;
 
 
             // Four fading copies are drawn, each shifted after it is drawn. X runs -750, -745,
@@ -433,7 +433,7 @@ namespace JoustingGame {
                 hole3Pos.Z += q * q * 1f;
                 alpha3 -= 0.05f;
             }
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            Game.GraphicsDevice.RenderState.AlphaBlendEnable = false;
 
 
             // The lance is drawn only while state is below 98.

@@ -1168,11 +1168,11 @@ namespace JoustingGame
                 {
                     //This is where the mesh orientation is set, as well 
                     //as our camera and projection.
-                    foreach (Effect effect in mesh.Effects)
+                    foreach (SkinnedEffect effect in mesh.Effects)
                     {
-                        effect.Parameters["Bones"].SetValue(bones);
-                        effect.Parameters["View"].SetValue(localView);
-                        effect.Parameters["Projection"].SetValue(localProjection); 
+                        effect.SetBoneTransforms(bones);
+                        effect.View = localView;
+                        effect.Projection = localProjection; 
                     }
 
                     //Draw the mesh, using the effects set above.
@@ -1221,11 +1221,11 @@ namespace JoustingGame
                 {
                     //This is where the mesh orientation is set, as well 
                     //as our camera and projection.
-                    foreach (Effect effect in mesh.Effects)
+                    foreach (SkinnedEffect effect in mesh.Effects)
                     {
-                        effect.Parameters["Bones"].SetValue(bones);
-                        effect.Parameters["View"].SetValue(localView);
-                        effect.Parameters["Projection"].SetValue(localProjection);
+                        effect.SetBoneTransforms(bones);
+                        effect.View = localView;
+                        effect.Projection = localProjection;
                     }
 
                     //Draw the mesh, using the effects set above.
@@ -1309,11 +1309,11 @@ namespace JoustingGame
                     {
                         //This is where the mesh orientation is set, as well 
                         //as our camera and projection.
-                        foreach (Effect effect in mesh.Effects)
+                        foreach (SkinnedEffect effect in mesh.Effects)
                         {
-                            effect.Parameters["Bones"].SetValue(bones);
-                            effect.Parameters["View"].SetValue(localView);
-                            effect.Parameters["Projection"].SetValue(localProjection);
+                            effect.SetBoneTransforms(bones);
+                            effect.View = localView;
+                            effect.Projection = localProjection;
                         }
 
                         //Draw the mesh, using the effects set above.

@@ -187,7 +187,7 @@ namespace JoustingGame
             // titlePosition.
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
             Color titleColor = new Color(82, 78, 36,
-                                         TransitionAlpha);
+                                         (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             // The title rises by up to 100 px as the transition offset grows.

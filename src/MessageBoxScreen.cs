@@ -155,7 +155,7 @@ namespace JoustingGame
 
             // Background alpha follows the transition so the box fades in and out in step with the
             // darkened screens.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
            //The SpriteBatch begins here.
             spriteBatch.Begin();

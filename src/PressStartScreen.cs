@@ -74,7 +74,7 @@ namespace JoustingGame
 			// Half the text size is the origin, so the title is scaled and placed about its
 			// centre.
 			Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
-			Color titleColor = new Color(82, 78, 36, TransitionAlpha);
+			Color titleColor = new Color(82, 78, 36, (int)TransitionAlpha);
 			float titleScale = 2;
 
 			titlePosition.Y -= transitionOffset * 100;

@@ -164,8 +164,10 @@ namespace JoustingGame
 
             // Started before the menu font, textures and song load, so level loading overlaps the
             // rest of this method and the first screens.
-            loader1.Start();
+            // The sprite batch is made before the loader starts: MonoGame's effect cache, which
+            // both threads' sprite batches fill, is not safe to fill from two threads at once.
             spriteBatch = new SpriteBatch(GraphicsDevice);
+            loader1.Start();
             font = content.Load <SpriteFont>("menufont");
             blankTexture = content.Load<Texture2D>("blank");
             song = content.Load<SoundEffect>(@"sounds\aldermanTake2");
@@ -364,7 +366,7 @@ namespace JoustingGame
             // darkens it by about half, and 255 is fully black.
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color(0, 0, 0, (int)(byte)alpha));
 
             spriteBatch.End();
         }

@@ -699,11 +699,11 @@ namespace JoustingGame
                             Matrix.CreateTranslation(pos[j]) * Matrix.CreateLookAt(cameraPos, cameraLookAt, Vector3.Up);
                         foreach (ModelMesh mesh in models.SwordsmenModel.Meshes)
                         {
-                            foreach (Effect effect in mesh.Effects)
+                            foreach (SkinnedEffect effect in mesh.Effects)
                             {
-                                effect.Parameters["Bones"].SetValue(bones);
-                                effect.Parameters["View"].SetValue(view);
-                                effect.Parameters["Projection"].SetValue(projection);
+                                effect.SetBoneTransforms(bones);
+                                effect.View = view;
+                                effect.Projection = projection;
                             }
                             mesh.Draw();
                         }

@@ -218,13 +218,13 @@ namespace JoustingGame
 
             foreach (ModelMesh mesh in trebuchetModel.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
                     // The trebuchet's effect must have parameters named Bones, View and
                     // Projection.
-                    effect.Parameters["Bones"].SetValue(skinTransforms);
-                    effect.Parameters["View"].SetValue(world1);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.SetBoneTransforms(skinTransforms);
+                    effect.View = world1;
+                    effect.Projection = projection;
 
 
                 }

@@ -25,6 +25,45 @@ namespace JoustingGame
         public Model SwordsmenModel;
         public Model arrow;
         public Model notAnimated;
+        public Model knight;
+        public Model hat;
+        public Model sword;
+        public Model lance;
+        public Model shield;
+
+        public Model discEnemy;
+
+        public Model footman;
+
+        public Model throne;
+        public Model hang;
+        public Model hang2;
+        public Model cannon;
+        public Model poorCannon;
+        public Model wood;
+        public Model wood2;
+        public Model spike;
+        public Model ogre;
+        public Model wall;
+        public Model chair;
+        public Model chest;
+        public Model chair22;
+        public Model chair2;
+        public Model greyThrone;
+        public Model stool;
+        public Model blanket;
+        public Model blanket2;
+        public Model plate;
+        public Model omlette;
+        public Model gothic;
+        public Model armour;
+        public Model theatreBox;
+        public Model statue;
+        public Model statueBroken;
+        public Model axe;
+        public Model loveSeat;
+        public Model armchair;
+        public Model cookBook;
         public SoundEffect arrowLaunch;
         public SoundEffect baddieHit;
         public SoundEffect squadKill;
@@ -79,6 +118,51 @@ namespace JoustingGame
                 "sounds\\shoot");
             trot = Game.Content.Load<SoundEffect>(
                 "sounds\\trot");
+
+            knight = Game.Content.Load<Model>(@"models\characters\knightFullLowRes01");
+            hat = Game.Content.Load<Model>(@"models\bits\FullkHat01");
+            sword = Game.Content.Load<Model>(@"models\bits\sword01");
+            lance = Game.Content.Load<Model>(@"models\bits\ProjectileLance");
+            shield = Game.Content.Load<Model>(@"models\bits\crestShield");
+
+            discEnemy = Game.Content.Load<Model>(@"models\characters\Bumping Enemies\bumpingDiscEnemy");
+
+            footman = Game.Content.Load<Model>(@"models\characters\FootmanFullModel");
+            
+            throne = Game.Content.Load<Model>(@"models\throne");
+            wood = Game.Content.Load<Model>(@"models\wood");
+            wood2 = Game.Content.Load<Model>(@"models\wood2");
+            hang = Game.Content.Load<Model>(@"models\hang");
+            hang2 = Game.Content.Load<Model>(@"models\hang2");
+            cannon = Game.Content.Load<Model>(@"models\cannon");
+            poorCannon = Game.Content.Load<Model>(@"models\poorCannon");
+            ogre = Game.Content.Load<Model>(@"models\ogre");
+            wall = Game.Content.Load<Model>(@"models\wall");
+            // Overwrites the root bone of the cached wall model, so absolute bone transforms place
+            // the wall without its exported root transform. Because the instance is shared, this
+            // change affects every user of this asset.
+            wall.Root.Transform = Matrix.Identity;
+
+            chair = Game.Content.Load<Model>(@"models\chair");
+            chair2 = Game.Content.Load<Model>(@"models\chair2");
+            chair22 = Game.Content.Load<Model>(@"models\chair22");
+            chest = Game.Content.Load<Model>(@"models\chest");
+            greyThrone = Game.Content.Load<Model>(@"models\greyThrone");
+            stool = Game.Content.Load<Model>(@"models\stool");
+            blanket = Game.Content.Load<Model>(@"models\blanket");
+            blanket2 = Game.Content.Load<Model>(@"models\blanket2");
+            plate = Game.Content.Load<Model>(@"models\plate");
+            omlette = Game.Content.Load<Model>(@"models\omlette");
+            gothic = Game.Content.Load<Model>(@"models\gothic");
+            armour = Game.Content.Load<Model>(@"models\armour");
+            theatreBox = Game.Content.Load<Model>(@"models\theatreBox");
+            statue = Game.Content.Load<Model>(@"models\statue");
+            statueBroken = Game.Content.Load<Model>(@"models\statueBroken");
+            axe = Game.Content.Load<Model>(@"models\oldAxe");
+            loveSeat = Game.Content.Load<Model>(@"models\loveSeat");
+            armchair = Game.Content.Load<Model>(@"models\armchair");
+            cookBook = Game.Content.Load<Model>(@"models\cookbooks");
+            spike = Game.Content.Load<Model>(@"models\spike");
             return true;
         }
         public modelKit(Game game)

@@ -679,11 +679,11 @@ namespace JoustingGame
 
                         foreach (ModelMesh mesh in models.bowmen.Meshes)
                         {
-                            foreach (Effect effect in mesh.Effects)
+                            foreach (SkinnedEffect effect in mesh.Effects)
                             {
-                                effect.Parameters["Bones"].SetValue(skins);
-                                effect.Parameters["View"].SetValue(view);
-                                effect.Parameters["Projection"].SetValue(projectionMatrix);
+                                effect.SetBoneTransforms(skins);
+                                effect.View = view;
+                                effect.Projection = projectionMatrix;
                             }
                             mesh.Draw();
                         }
@@ -697,11 +697,11 @@ namespace JoustingGame
                     // Render the skinned mesh.
                     foreach (ModelMesh mesh in models.hawk.Meshes)
                     {
-                        foreach (Effect effect in mesh.Effects)
+                        foreach (SkinnedEffect effect in mesh.Effects)
                         {
-                            effect.Parameters["Bones"].SetValue(skinsHawk);
-                            effect.Parameters["View"].SetValue(viewB);
-                            effect.Parameters["Projection"].SetValue(projectionMatrix);
+                            effect.SetBoneTransforms(skinsHawk);
+                            effect.View = viewB;
+                            effect.Projection = projectionMatrix;
                         }
                         mesh.Draw();
                     }

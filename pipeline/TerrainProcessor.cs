@@ -1,0 +1,88 @@
+using System;
+using System.ComponentModel;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content.Pipeline;
+using Microsoft.Xna.Framework.Content.Pipeline.Graphics;
+using Microsoft.Xna.Framework.Content.Pipeline.Processors;
+
+namespace JoustingGame.Pipeline
+{
+    /// <summary>
+    /// Turns a heightmap image into the terrain model: one vertex per pixel, terrainScale apart,
+    /// centred on the origin, with the heights attached to the Tag as HeightMapInfo for the
+    /// levels' ground tests.
+    /// </summary>
+    [ContentProcessor(DisplayName = "Terrain - JoustingGame")]
+    public class TerrainProcessor : ContentProcessor<Texture2DContent, ModelContent>
+    {
+        [DefaultValue(60f)]
+        public float TerrainScale { get; set; } = 60f;
+
+        /// <summary>Height of a white pixel; black is 0.</summary>
+        [DefaultValue(640f)]
+        public float TerrainBumpiness { get; set; } = 640f;
+
+        public override ModelContent Process(Texture2DContent input, ContentProcessorContext context)
+        {
+            MeshBuilder builder = MeshBuilder.StartMesh("terrain");
+
+            input.ConvertBitmapType(typeof(PixelBitmapContent<float>));
+
+            PixelBitmapContent<float> heightfield = (PixelBitmapContent<float>)input.Mipmaps[0];
+            int width = heightfield.Width;
+            int height = heightfield.Height;
+
+            float[,] heights = new float[width, height];
+
+            // Integer halves, as HeightMapInfo places the map.
+            float startX = -(width - 1) / 2 * TerrainScale;
+            float startZ = -(height - 1) / 2 * TerrainScale;
+
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    heights[x, y] = heightfield.GetPixel(x, y) * TerrainBumpiness;
+
+                    builder.CreatePosition(startX + x * TerrainScale, heights[x, y],
+                                           startZ + y * TerrainScale);
+                }
+            }
+
+            BasicMaterialContent material = new BasicMaterialContent();
+            material.DiffuseColor = new Vector3(0.45f, 0.6f, 0.3f);
+            builder.SetMaterial(material);
+
+            int texCoordId = builder.CreateVertexChannel<Vector2>(VertexChannelNames.TextureCoordinate(0));
+
+            for (int y = 0; y < height - 1; y++)
+            {
+                for (int x = 0; x < width - 1; x++)
+                {
+                    AddVertex(builder, texCoordId, width, x, y);
+                    AddVertex(builder, texCoordId, width, x + 1, y);
+                    AddVertex(builder, texCoordId, width, x + 1, y + 1);
+
+                    AddVertex(builder, texCoordId, width, x, y);
+                    AddVertex(builder, texCoordId, width, x + 1, y + 1);
+                    AddVertex(builder, texCoordId, width, x, y + 1);
+                }
+            }
+
+            MeshContent terrainMesh = builder.FinishMesh();
+
+            ModelContent model = context.Convert<MeshContent, ModelContent>(terrainMesh, "ModelProcessor");
+
+            model.Tag = new HeightMapInfoContent(heights, TerrainScale);
+
+            return model;
+        }
+
+        static void AddVertex(MeshBuilder builder, int texCoordId, int w, int x, int y)
+        {
+            builder.SetVertexChannelData(texCoordId, new Vector2(x, y) * 0.1f);
+
+            builder.AddTriangleVertex(x + y * w);
+        }
+    }
+}

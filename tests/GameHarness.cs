@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace JoustingGame.Tests
+{
+    /// <summary>
+    /// Runs Game1 as Program does, on a thread of its own, and lets a test act on the game's thread
+    /// between updates, press the buttons of SDL's virtual gamepad and wait for frames.
+    /// </summary>
+    public sealed class GameHarness : IDisposable
+    {
+        readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
+        readonly Thread thread;
+        readonly ManualResetEventSlim started = new ManualResetEventSlim();
+        Exception failure;
+        IntPtr joystick;
+        long frames;
+
+        internal Game1 Game;
+        internal ScreenManager Screens;
+
+        public GameHarness()
+        {
+            thread = new Thread(() =>
+            {
+                try
+                {
+                    Game = new Game1();
+                    Game.Components.Add(new Pump(this));
+                    Screens = Game.Components.OfType<ScreenManager>().Single();
+                    started.Set();
+                    Game.Run();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                    started.Set();
+                }
+            });
+            thread.Start();
+            started.Wait();
+            Do(() =>
+            {
+                SDL_RaiseWindow(Game.Window.Handle);
+                SDL_SetWindowInputFocus(Game.Window.Handle);
+                joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 1));
+            });
+            WaitUntil(() => Game.IsActive && Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).IsConnected, 600);
+        }
+
+        /// <summary>Runs the action on the game's thread after the screens' next update.</summary>
+        internal T Do<T>(Func<T> action)
+        {
+            T result = default(T);
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                actions.Enqueue(() =>
+                {
+                    try { result = action(); }
+                    catch (Exception e) { error = e; }
+                    done.Set();
+                });
+                while (!done.Wait(100))
+                    Assert.True(thread.IsAlive, "the game stopped: " + failure);
+            }
+            if (error != null)
+                throw new Exception("on the game's thread", error);
+            return result;
+        }
+
+        internal void Do(Action action)
+        {
+            Do(() => { action(); return 0; });
+        }
+
+        internal void Frames(int count)
+        {
+            long end = Interlocked.Read(ref frames) + count;
+            while (Interlocked.Read(ref frames) < end)
+            {
+                Assert.True(thread.IsAlive, "the game stopped: " + failure);
+                Thread.Sleep(5);
+            }
+        }
+
+        /// <summary>Waits up to the given number of frames for the condition, read on the game's thread.</summary>
+        internal void WaitUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (Do(condition))
+                    return;
+                Frames(1);
+            }
+            Assert.Fail("condition not met within " + maxFrames + " frames");
+        }
+
+        internal GameScreen[] ScreenStack()
+        {
+            return Do(() => Screens.GetScreens());
+        }
+
+        internal T Top<T>() where T : GameScreen
+        {
+            return ScreenStack().OfType<T>().LastOrDefault();
+        }
+
+        /// <summary>Buttons: 0 A, 1 B, 2 X, 3 Y, 4 Back, 6 Start, 11-14 D-pad up, down, left, right.</summary>
+        internal void Press(int button)
+        {
+            Do(() => SDL_JoystickSetVirtualButton(joystick, button, 1));
+            Frames(3);
+            Do(() => SDL_JoystickSetVirtualButton(joystick, button, 0));
+            Frames(3);
+        }
+
+        internal void Hold(int button, bool down)
+        {
+            Do(() => SDL_JoystickSetVirtualButton(joystick, button, (byte)(down ? 1 : 0)));
+        }
+
+        /// <summary>Axes: 0/1 left stick X/Y, 2/3 right stick X/Y, 4/5 triggers.</summary>
+        internal void Axis(int axis, short value)
+        {
+            Do(() => SDL_JoystickSetVirtualAxis(joystick, axis, value));
+        }
+
+        public void Dispose()
+        {
+            if (thread.IsAlive)
+            {
+                actions.Enqueue(() => Game.Exit());
+                thread.Join(10000);
+            }
+        }
+
+        class Pump : GameComponent
+        {
+            readonly GameHarness harness;
+
+            public Pump(GameHarness harness) : base(harness.Game)
+            {
+                this.harness = harness;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                Action action;
+                while (harness.actions.TryDequeue(out action))
+                    action();
+                Interlocked.Increment(ref harness.frames);
+            }
+        }
+
+        const string Sdl = "libSDL2-2.0.so.0";
+        [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
+        [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport(Sdl)] static extern void SDL_RaiseWindow(IntPtr window);
+        [DllImport(Sdl)] static extern int SDL_SetWindowInputFocus(IntPtr window);
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameHarness>
+    {
+    }
+}
