@@ -59,6 +59,9 @@ namespace JoustingGame.Tests
             box.Update(Step(0.1), false, true);
             Assert.Equal(ScreenState.Hidden, box.ScreenState);
 
+            box.Update(Step(0.2), false, false);
+            Assert.Equal(ScreenState.Active, box.ScreenState);
+
             box.ExitScreen();
             Assert.True(box.IsExiting);
             Assert.Contains(box, manager.GetScreens());
