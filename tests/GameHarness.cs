@@ -31,6 +31,8 @@ namespace JoustingGame.Tests
                 try
                 {
                     Game = new Game1();
+                    // The game counts frames, not seconds: tests run them as fast as they come.
+                    Game.IsFixedTimeStep = false;
                     Game.Components.Add(new Pump(this));
                     Screens = Game.Components.OfType<ScreenManager>().Single();
                     started.Set();
@@ -51,6 +53,7 @@ namespace JoustingGame.Tests
                 joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 1));
             });
             WaitUntil(() => Game.IsActive && Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).IsConnected, 600);
+            Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
         }
 
         /// <summary>Runs the action on the game's thread after the screens' next update.</summary>
@@ -98,7 +101,48 @@ namespace JoustingGame.Tests
                     return;
                 Frames(1);
             }
-            Assert.Fail("condition not met within " + maxFrames + " frames");
+            Assert.Fail("condition not met within " + maxFrames + " frames; screens: " +
+                        string.Join(", ", ScreenStack().Select(s => s.GetType().Name + " " + s.ScreenState)));
+        }
+
+        internal const int A = 0, B = 1, X = 2, Back = 4, Start = 6, Up = 11, Down = 12, Left = 13, Right = 14;
+
+        /// <summary>The title screens, as cancelling the main menu rebuilds them after the splash.</summary>
+        internal void ToTitle()
+        {
+            WaitUntil(() => !Screens.GetScreens().Any(s => s is SplashScreen), 3000);
+            Do(() => LoadingScreen.Load(Screens, false, null, new BackgroundScreen(), new PressStartScreen()));
+            WaitUntil(() => Screens.GetScreens().Last() is PressStartScreen p && p.ScreenState == ScreenState.Active, 600);
+        }
+
+        internal MainMenuScreen ToMainMenu()
+        {
+            ToTitle();
+            Press(A);
+            return WaitFor<MainMenuScreen>();
+        }
+
+        /// <summary>Waits until a screen of the type is on top and active.</summary>
+        internal T WaitFor<T>() where T : GameScreen
+        {
+            WaitUntil(() => Screens.GetScreens().Last() is T t && t.ScreenState == ScreenState.Active, 1200);
+            return Top<T>();
+        }
+
+        internal static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new ArgumentException(name);
+        }
+
+        internal string[] Entries(GameScreen menu)
+        {
+            return Do(() => Field<System.Collections.Generic.List<MenuEntry>>(menu, "menuEntries").Select(e => e.Text).ToArray());
         }
 
         internal GameScreen[] ScreenStack()
