@@ -5,6 +5,10 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Xunit;
+using Xunit.Abstractions;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("JoustingGame.Tests.ExitLast", "JoustingGame.Tests")]
 
 namespace JoustingGame.Tests
 {
@@ -15,18 +19,21 @@ namespace JoustingGame.Tests
     public sealed class GameHarness : IDisposable
     {
         readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
-        readonly Thread thread;
         readonly ManualResetEventSlim started = new ManualResetEventSlim();
+        readonly ManualResetEventSlim ended = new ManualResetEventSlim();
         Exception failure;
         IntPtr joystick;
         long frames;
 
         internal Game1 Game;
+        /// <summary>Run on the game's thread after every update, while set.</summary>
+        internal Action EachFrame;
         internal ScreenManager Screens;
 
         public GameHarness()
         {
-            thread = new Thread(() =>
+            // MonoGame keeps the first game's thread as its UI thread, so every game runs on it.
+            GameThread.Add(() =>
             {
                 try
                 {
@@ -43,14 +50,17 @@ namespace JoustingGame.Tests
                     failure = e;
                     started.Set();
                 }
+                ended.Set();
             });
-            thread.Start();
             started.Wait();
             Do(() =>
             {
                 SDL_RaiseWindow(Game.Window.Handle);
                 SDL_SetWindowInputFocus(Game.Window.Handle);
                 joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 1));
+                // A released trigger is the bottom of SDL's axis.
+                SetAxis(4, -1);
+                SetAxis(5, -1);
             });
             WaitUntil(() => Game.IsActive && Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).IsConnected, 600);
             Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
@@ -70,7 +80,7 @@ namespace JoustingGame.Tests
                     done.Set();
                 });
                 while (!done.Wait(100))
-                    Assert.True(thread.IsAlive, "the game stopped: " + failure);
+                    Assert.True(!ended.IsSet, "the game stopped: " + failure);
             }
             if (error != null)
                 throw new Exception("on the game's thread", error);
@@ -87,7 +97,7 @@ namespace JoustingGame.Tests
             long end = Interlocked.Read(ref frames) + count;
             while (Interlocked.Read(ref frames) < end)
             {
-                Assert.True(thread.IsAlive, "the game stopped: " + failure);
+                Assert.True(!ended.IsSet, "the game stopped: " + failure);
                 Thread.Sleep(5);
             }
         }
@@ -164,24 +174,76 @@ namespace JoustingGame.Tests
             Frames(3);
         }
 
-        internal void Hold(int button, bool down)
+        /// <summary>On the game's thread.</summary>
+        internal void SetButton(int button, bool down)
         {
-            Do(() => SDL_JoystickSetVirtualButton(joystick, button, (byte)(down ? 1 : 0)));
+            SDL_JoystickSetVirtualButton(joystick, button, (byte)(down ? 1 : 0));
         }
 
-        /// <summary>Axes: 0/1 left stick X/Y, 2/3 right stick X/Y, 4/5 triggers.</summary>
-        internal void Axis(int axis, short value)
+        /// <summary>On the game's thread. Axes: 0/1 left stick X/Y, 2/3 right stick X/Y, 4/5 triggers; -1 to 1.</summary>
+        internal void SetAxis(int axis, float value)
         {
-            Do(() => SDL_JoystickSetVirtualAxis(joystick, axis, value));
+            SDL_JoystickSetVirtualAxis(joystick, axis, (short)MathHelper.Clamp(value * 32767, -32768, 32767));
+        }
+
+        /// <summary>
+        /// Plays a level as a player would: keeps the lance's hand in line with the target that
+        /// target() names (when it names one), holds A so the lance fires again each time it is
+        /// back, and stops when the level reaches its tally.
+        /// </summary>
+        internal void PlayToTally(LevelTemplate level, Func<Vector3?> target, int maxFrames)
+        {
+            long frame = 0;
+            EachFrame = () =>
+            {
+                // Every tenth frame is drawn: the ride is long and its drawing is the same.
+                if (++frame % 10 != 0)
+                    Game.SuppressDraw();
+                Vector3? aim = target();
+                // A stick to the right moves the knight toward -X.
+                float steer = aim.HasValue ? (level.handPos.X - aim.Value.X) / 8f : 0;
+                SetAxis(0, MathHelper.Clamp(steer, -1, 1));
+                SetButton(A, true);
+            };
+            try
+            {
+                WaitUntil(() => level.state == 4, maxFrames);
+            }
+            finally
+            {
+                EachFrame = null;
+                Do(() => { SetAxis(0, 0); SetButton(A, false); });
+            }
+        }
+
+        /// <summary>Whether the game's loop ends within the given number of milliseconds per frame at 60 fps.</summary>
+        internal bool Exited(int frames)
+        {
+            return ended.Wait(frames * 17);
         }
 
         public void Dispose()
         {
-            if (thread.IsAlive)
+            if (!ended.IsSet)
             {
                 actions.Enqueue(() => Game.Exit());
-                thread.Join(10000);
+                ended.Wait(10000);
             }
+        }
+
+        static readonly BlockingCollection<Action> GameThread = StartGameThread();
+
+        static BlockingCollection<Action> StartGameThread()
+        {
+            BlockingCollection<Action> work = new BlockingCollection<Action>();
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action run in work.GetConsumingEnumerable())
+                    run();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return work;
         }
 
         class Pump : GameComponent
@@ -198,6 +260,7 @@ namespace JoustingGame.Tests
                 Action action;
                 while (harness.actions.TryDequeue(out action))
                     action();
+                harness.EachFrame?.Invoke();
                 Interlocked.Increment(ref harness.frames);
             }
         }
@@ -213,6 +276,25 @@ namespace JoustingGame.Tests
 
     [CollectionDefinition("Game")]
     public class GameCollection : ICollectionFixture<GameHarness>
+    {
+    }
+
+    /// <summary>
+    /// The game that a test ends runs after the others: MonoGame keeps the first game's gamepad
+    /// as player one.
+    /// </summary>
+    public class ExitLast : ITestCollectionOrderer
+    {
+        public System.Collections.Generic.IEnumerable<ITestCollection> OrderTestCollections(
+            System.Collections.Generic.IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName.Contains("Exit"));
+        }
+    }
+
+    /// <summary>A game of its own, for the test that ends it.</summary>
+    [CollectionDefinition("Exit")]
+    public class ExitCollection : ICollectionFixture<GameHarness>
     {
     }
 }

@@ -157,6 +157,32 @@ namespace JoustingGame.Tests
             Assert.Equal(0, game.Screens.level3.score);
         }
 
+        [Fact]
+        public void TrialLevel3PlaysThroughItsBossToTheTallyThenTheTrialPages()
+        {
+            StartTrial();
+            Level3 level = game.Screens.level3;
+            Boss3 boss = game.Do(() => GameHarness.Field<Boss3>(level, "boss"));
+            int lastSector = 0;
+
+            game.PlayToTally(level, () =>
+            {
+                lastSector = GameHarness.Field<int>(level, "sector");
+                return lastSector >= 5 ? boss.numberTwoPos : (Vector3?)null;
+            }, 40000);
+
+            Assert.Equal(6, lastSector);
+            Assert.Equal(10, boss.state);
+            Assert.True(level.score > 0);
+            Assert.True(level.health > 0 && level.health < 100);
+            game.Frames(320);
+            Assert.Equal(level.health + level.score, level.finalScore);
+
+            game.Press(GameHarness.Start);
+            TrialMode pages = game.WaitFor<TrialMode>();
+            Assert.Equal(1, game.Do(() => GameHarness.Field<int>(pages, "state")));
+        }
+
         void StartTrial()
         {
             game.ToMainMenu();
