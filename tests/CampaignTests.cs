@@ -47,7 +47,7 @@ namespace JoustingGame.Tests
                                          screens.level5, screens.level6, screens.level7 };
         }
 
-        GameLobby ToLobby()
+        internal GameLobby ToLobby()
         {
             MainMenuScreen menu = game.ToMainMenu();
             game.Frames(2);

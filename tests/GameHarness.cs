@@ -187,22 +187,40 @@ namespace JoustingGame.Tests
         }
 
         /// <summary>
-        /// Plays a level as a player would: keeps the lance's hand in line with the target that
-        /// target() names (when it names one), holds A so the lance fires again each time it is
-        /// back, and stops when the level reaches its tally.
+        /// Plays a level as a player would: steers the knight under the target that target() names
+        /// (when it names one), aims the lance at it with the right stick as control style 1 reads
+        /// it, holds A so the lance fires again each time it is back, and stops at the tally.
         /// </summary>
         internal void PlayToTally(LevelTemplate level, Func<Vector3?> target, int maxFrames)
         {
             long frame = 0;
+            Vector2 raw = Vector2.Zero;
             EachFrame = () =>
             {
                 // Every tenth frame is drawn: the ride is long and its drawing is the same.
                 if (++frame % 10 != 0)
                     Game.SuppressDraw();
                 Vector3? aim = target();
-                // A stick to the right moves the knight toward -X.
-                float steer = aim.HasValue ? (level.handPos.X - aim.Value.X) / 8f : 0;
+                Vector2 want = Vector2.Zero;
+                float steer = 0;
+                if (aim.HasValue)
+                {
+                    Vector3 d = aim.Value - level.handPos;
+                    float pitch = (float)Math.Atan2(d.Y, Math.Sqrt(d.X * d.X + d.Z * d.Z));
+                    want = new Vector2(level.knightBearing - (float)Math.Atan2(d.X, d.Z),
+                                       level.invertY ? -pitch : pitch);
+                    // A stick to the right moves the knight toward -X.
+                    steer = (level.handPos.X - aim.Value.X) / 8f;
+                }
+                // The pad's dead zone bends what is sent: nudge the sent value until the pad reads
+                // what is wanted.
+                Vector2 have = Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).ThumbSticks.Right;
+                raw = Vector2.Clamp(raw + (Vector2.Clamp(want, -Vector2.One, Vector2.One) - have) * 0.5f, -Vector2.One, Vector2.One);
+                if (want == Vector2.Zero)
+                    raw = Vector2.Zero;
                 SetAxis(0, MathHelper.Clamp(steer, -1, 1));
+                SetAxis(2, raw.X);
+                SetAxis(3, -raw.Y);
                 SetButton(A, true);
             };
             try
@@ -212,11 +230,11 @@ namespace JoustingGame.Tests
             finally
             {
                 EachFrame = null;
-                Do(() => { SetAxis(0, 0); SetButton(A, false); });
+                Do(() => { SetAxis(0, 0); SetAxis(2, 0); SetAxis(3, 0); SetButton(A, false); });
             }
         }
 
-        /// <summary>Whether the game's loop ends within the given number of milliseconds per frame at 60 fps.</summary>
+        /// <summary>Whether the game's loop ends within the given number of frames at 60 fps.</summary>
         internal bool Exited(int frames)
         {
             return ended.Wait(frames * 17);

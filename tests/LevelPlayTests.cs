@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Xunit;
+
+namespace JoustingGame.Tests
+{
+    /// <summary>
+    /// Behind the purchase check: each level played from the lobby's Start Next Level through its
+    /// boss to its tally, with the gamepad, and back to the lobby.
+    /// </summary>
+    [Collection("Game")]
+    public class LevelPlayTests : IDisposable
+    {
+        readonly GameHarness game;
+        readonly ScreenManager screens;
+        readonly CampaignTests campaign;
+
+        public LevelPlayTests(GameHarness game)
+        {
+            this.game = game;
+            screens = game.Screens;
+            campaign = new CampaignTests(game);
+        }
+
+        public void Dispose()
+        {
+            campaign.Dispose();
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            return GameHarness.Field<T>(owner, name);
+        }
+
+        /// <summary>
+        /// From the lobby at the given level (the ones before it at their tally), starts that level
+        /// and plays it to its tally, then leaves it for the lobby at the next marker.
+        /// </summary>
+        void Play(int number, Func<LevelTemplate, Func<Vector3?>> target)
+        {
+            GameLobby lobby = campaign.ToLobby();
+            LevelTemplate[] levels = { screens.level1, screens.level2, screens.level3, screens.level4,
+                                       screens.level5, screens.level6, screens.level7 };
+            if (number > 1)
+            {
+                // The level before starts, which begins this one's load, and is left at its tally.
+                game.Do(() => { for (int i = 0; i < number - 2; i++) levels[i].state = 4; });
+                game.Frames(2);
+                game.Press(GameHarness.A);
+                game.WaitFor<GameplayScreen>();
+                Assert.Equal(number - 1, screens.onLevel);
+                game.Do(() => levels[number - 2].state = 4);
+                game.Press(GameHarness.Start);
+                game.WaitFor<GameLobby>();
+            }
+            LevelTemplate level = levels[number - 1];
+            game.WaitUntil(() => GameHarness.Field<bool>(screens, "isLoaded" + number), 6000);
+            game.Press(GameHarness.A);
+            game.WaitFor<GameplayScreen>();
+            Assert.Equal(number, screens.onLevel);
+
+            game.PlayToTally(level, target(level), 60000);
+
+            Assert.True(level.score > 0);
+            Assert.InRange(level.health, 1, 100);
+            game.Frames(320);
+            Assert.Equal(level.health + level.score, level.finalScore);
+            game.Press(GameHarness.Start);
+            game.WaitFor<GameLobby>();
+            Assert.Equal(number + 1, game.Do(() => Field<int>(lobby, "level")));
+        }
+
+        [Fact]
+        public void Level1PlaysThroughTheAirshipToItsTally()
+        {
+            Play(1, level =>
+            {
+                Boss1 boss = Field<Boss1>(level, "boss");
+                return () =>
+                {
+                    if (Field<int>(level, "sector") < 6 || (boss.state != 2 && boss.state != 6 && boss.state != 10))
+                        return null;
+                    foreach (string part in new[] { "leftProp", "rightProp", "leftPeddler", "rightPeddler" })
+                        if (Field<bool>(boss, part))
+                            return boss.shipPos - Field<Vector3>(boss, part + "Pos");
+                    return null;
+                };
+            });
+        }
+    }
+}
