@@ -89,5 +89,29 @@ namespace JoustingGame.Tests
                 };
             });
         }
+    
+        [Fact]
+        public void Level2PlaysThroughTheWaggonsToItsTally()
+        {
+            Play(2, level =>
+            {
+                Boss2 boss = Field<Boss2>(level, "boss");
+                Bowmen archers = Field<Bowmen>(level, "bowmen1");
+                return () =>
+                {
+                    if (Field<int>(level, "sector") < 5)
+                        return null;
+                    string[] shields = boss.state == 1 ? new[] { "L1", "R1" } : boss.state == 2 ? new[] { "L2", "R2" } : new string[0];
+                    foreach (string shield in shields)
+                        if (!Field<bool>(boss, "hitShield" + shield))
+                            return Field<Vector3>(boss, "shieldPos" + shield);
+                    int[] onWaggon = boss.state == 1 ? new[] { 0, 1 } : boss.state == 2 ? new[] { 2, 3, 4 } : new int[0];
+                    foreach (int i in onWaggon)
+                        if (!archers.bested[i])
+                            return archers.pos[i];
+                    return boss.state == 3 ? Field<Vector3>(boss, "numberTwoPos") : (Vector3?)null;
+                };
+            });
+        }
     }
 }
