@@ -227,6 +227,12 @@ namespace JoustingGame.Tests
             {
                 WaitUntil(() => level.state == 4, maxFrames);
             }
+            catch
+            {
+                Console.WriteLine("PLAY sector " + Field<int>(level, "sector") + " state " + level.state + " health " + level.health +
+                                  " score " + level.score + " knight " + level.knightPos + " aim " + target());
+                throw;
+            }
             finally
             {
                 EachFrame = null;

@@ -61,7 +61,7 @@ namespace JoustingGame.Tests
             game.WaitFor<GameplayScreen>();
             Assert.Equal(number, screens.onLevel);
 
-            game.PlayToTally(level, target(level), 60000);
+            game.PlayToTally(level, target(level), 25000);
 
             Assert.True(level.score > 0);
             Assert.InRange(level.health, 1, 100);
