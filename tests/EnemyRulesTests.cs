@@ -1,0 +1,90 @@
+using System;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace JoustingGame.Tests
+{
+    /// <summary>The enemies' hits on the knight and the knight's on them, as the levels call them.</summary>
+    [Collection("Game")]
+    public class EnemyRulesTests
+    {
+        readonly GameHarness game;
+
+        public EnemyRulesTests(GameHarness game)
+        {
+            this.game = game;
+            game.WaitUntil(() => game.Screens.isLoaded, 3000);
+        }
+
+        static GameTime Frame()
+        {
+            return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
+        }
+
+        [Fact]
+        public void BowmenShootTheKnightAndFallToTheLanceWithASquadBonus()
+        {
+            game.Do(() =>
+            {
+                Bowmen bowmen = new Bowmen(game.Game);
+                bowmen.load(ref game.Screens.models);
+                bowmen.set(1, 1);
+                int health = 100, score = 0;
+
+                // The knight waits 150 short of the first archer, in his line: arrows cross him.
+                Vector3 knight = bowmen.pos[0] - new Vector3(0, 0, 150);
+                Vector3 idle = knight;
+                for (int i = 0; i < 300 && health == 100; i++)
+                    bowmen.Update(Frame(), knight, idle, new Vector3(0, 0, 2), ref health, ref score);
+                Assert.True(health < 100);
+                Assert.True(bowmen.playHit);
+                Assert.Equal(0, score);
+
+                // A lance step that crosses an archer's plane within 10 of him bests him; a miss
+                // by more does not.
+                bowmen.Update(Frame(), knight, bowmen.pos[1] + new Vector3(11, 0, 1), new Vector3(0, 0, 2), ref health, ref score);
+                Assert.False(bowmen.bested[1]);
+                for (int i = 0; i < 5; i++)
+                    bowmen.Update(Frame(), knight, bowmen.pos[i] + new Vector3(3, 3, 1), new Vector3(0, 0, 2), ref health, ref score);
+                Assert.All(bowmen.bested, Assert.True);
+                // One for each archer and five for the squad.
+                Assert.Equal(10, score);
+            });
+        }
+    
+        [Fact]
+        public void DeathRollersStrikeTheKnightOnceAndTheirRidersFallToTheLance()
+        {
+            game.Do(() =>
+            {
+                DeathRollers rollers = new DeathRollers(game.Game);
+                rollers.load(ref game.Screens.models);
+                rollers.set(1, 1);
+                int health = 100, score = 0;
+                Vector3 still = new Vector3(0, 0, 2);
+
+                // The knight rides on in the first ball's line until he draws level with it.
+                Vector3 knight = new Vector3(rollers.ballPos[0].X, 0, rollers.ballPos[0].Z - 400);
+                for (int i = 0; i < 400 && !rollers.hasStruck[0]; i++)
+                {
+                    knight.Z += 1;
+                    rollers.Update(Frame(), knight, knight, still, ref health, ref score);
+                }
+                Assert.Equal(95, health);
+                Assert.True(rollers.playHit);
+                rollers.Update(Frame(), knight, knight, still, ref health, ref score);
+                Assert.Equal(95, health);
+
+                // The second rider, who sits 15 above his ball: a lance step through his plane
+                // within 8 of him unseats him.
+                Vector3 rider = rollers.ballPos[1] + new Vector3(0, 15, 0);
+                rollers.Update(Frame(), knight, rider + new Vector3(0, 9, 1), still, ref health, ref score);
+                Assert.False(rollers.bested[1]);
+                rider = rollers.ballPos[1] + new Vector3(0, 15, 0);
+                rollers.Update(Frame(), knight, rider + new Vector3(4, 4, 1), still, ref health, ref score);
+                Assert.True(rollers.bested[1]);
+                Assert.Equal(2, score);
+            });
+        }
+    }
+}
