@@ -86,5 +86,56 @@ namespace JoustingGame.Tests
                 Assert.Equal(2, score);
             });
         }
+    
+        /// <summary>
+        /// Holds the knight still in the row's line until an arrow crosses him, then steps the lance
+        /// through each rider's plane where the last update left him.
+        /// </summary>
+        static void ShotAtThenBested(Action<Vector3, Vector3, Vector3> update, Vector3 knight,
+                                     Func<bool> hit, Func<int, Vector3> rider, bool[] bested)
+        {
+            Vector3 still = new Vector3(0, 0, 2);
+            for (int i = 0; i < 600 && !hit(); i++)
+                update(knight, knight, still);
+            Assert.True(hit());
+            for (int u = 0; u < 5; u++)
+                update(knight, rider(u) + new Vector3(2, 2, 1), still);
+            Assert.All(bested, Assert.True);
+        }
+
+        [Fact]
+        public void HawkArchersShootTheKnightAndFallToTheLance()
+        {
+            game.Do(() =>
+            {
+                HawkArchers archers = new HawkArchers(game.Game);
+                archers.load(ref game.Screens.models);
+                archers.set(1, 1);
+                int health = 100, score = 0;
+                Vector3 knight = new Vector3(0, 12, GameHarness.Field<float>(archers, "activateZ") + 1);
+                ShotAtThenBested((k, p, d) => archers.Update(Frame(), k, p, d, ref health, ref score), knight,
+                                 () => health < 100, u => archers.actualPos[u], archers.bested);
+                Assert.True(archers.playHit);
+                // One for each archer and five for the row.
+                Assert.Equal(10, score);
+            });
+        }
+
+        [Fact]
+        public void HorseArchersShootTheKnightAndFallToTheLance()
+        {
+            game.Do(() =>
+            {
+                HorseArchers archers = new HorseArchers(game.Game);
+                archers.load(ref game.Screens.models);
+                archers.set(2, 1);
+                int health = 100, score = 0;
+                Vector3 knight = new Vector3(0, 12, GameHarness.Field<float>(archers, "activateZ") + 1);
+                ShotAtThenBested((k, p, d) => archers.Update(Frame(), k, p, d, ref health, ref score), knight,
+                                 () => health < 100, u => archers.pos[u], archers.bested);
+                Assert.True(archers.playHit);
+                Assert.True(score >= 5);
+            });
+        }
     }
 }
