@@ -137,5 +137,79 @@ namespace JoustingGame.Tests
                 Assert.True(score >= 5);
             });
         }
+    
+        [Fact]
+        public void SwordsmenStrikeOnceWhenTheKnightReachesThemAndFallToTheLance()
+        {
+            game.Do(() =>
+            {
+                Swordsmen swordsmen = new Swordsmen(game.Game);
+                swordsmen.load(ref game.Screens.models);
+                swordsmen.set(1, 1);
+                swordsmen.farPlaneDist = 1800;
+                int health = 100, score = 0;
+                Vector3 still = new Vector3(0, 0, 2);
+
+                // The knight rides at the first soldier, in his line, until he has struck.
+                Vector3 knight = new Vector3(swordsmen.pos[0].X, 12, swordsmen.pos[0].Z - 300);
+                for (int i = 0; i < 400 && !swordsmen.hasStruck[0]; i++)
+                {
+                    knight.Z += 1;
+                    knight.X = swordsmen.pos[0].X;
+                    swordsmen.Update(Frame(), knight, knight, still, ref health, ref score);
+                }
+                Assert.True(health <= 95);
+                Assert.True(swordsmen.playHit);
+
+                // A lance step through a soldier's plane within 8 of him bests him.
+                int before = score;
+                Vector3 soldier = swordsmen.pos[4];
+                swordsmen.Update(Frame(), knight, soldier + new Vector3(9, 0, 1), still, ref health, ref score);
+                Assert.False(swordsmen.bested[4]);
+                soldier = swordsmen.pos[4];
+                swordsmen.Update(Frame(), knight, soldier + new Vector3(5, 5, 1), still, ref health, ref score);
+                Assert.True(swordsmen.bested[4]);
+                Assert.Equal(before + 1, score);
+            });
+        }
+
+        [Fact]
+        public void BonusTargetsPayFiveForALanceThroughThem()
+        {
+            game.Do(() =>
+            {
+                BonusTargets targets = new BonusTargets(game.Game, 1);
+                targets.load();
+                int health = 100, score = 0;
+                Vector3 step = new Vector3(0, 0, 10);
+                targets.Update(Frame(), Vector3.Zero, targets.pos[1] + new Vector3(10, 1, 5), step, ref health, ref score);
+                Assert.False(targets.bested[1]);
+                targets.Update(Frame(), Vector3.Zero, targets.pos[1] + new Vector3(6, 6, 5), step, ref health, ref score);
+                Assert.True(targets.bested[1]);
+                Assert.Equal(5, score);
+                targets.Update(Frame(), Vector3.Zero, targets.pos[1] + new Vector3(0, 0, 5), step, ref health, ref score);
+                Assert.Equal(5, score);
+                Assert.Equal(100, health);
+            });
+        }
+
+        [Fact]
+        public void GateOpensWhenTheLanceTouchesItsShield()
+        {
+            game.Do(() =>
+            {
+                OpenableGate gate = new OpenableGate(game.Game);
+                gate.load();
+                gate.set(2, 1);
+                Vector3 shield = GameHarness.Field<Vector3>(gate, "shieldPos");
+                gate.Update(Frame(), shield + new Vector3(0, 13, 0));
+                Assert.False(gate.hit);
+                gate.Update(Frame(), shield + new Vector3(8, 8, 9));
+                Assert.True(gate.hit);
+                for (int i = 0; i < 20; i++)
+                    gate.Update(Frame(), Vector3.Zero);
+                Assert.Equal(-MathHelper.PiOver2, GameHarness.Field<float>(gate, "openRot"), 4);
+            });
+        }
     }
 }
