@@ -43,15 +43,16 @@ namespace JoustingGame.Tests
             GameLobby lobby = campaign.ToLobby();
             LevelTemplate[] levels = { screens.level1, screens.level2, screens.level3, screens.level4,
                                        screens.level5, screens.level6, screens.level7 };
-            if (number > 1)
+            // Each level before starts from the lobby, which begins the next one's load, as
+            // GameLobby writes it, and is left at its tally.
+            for (int before = 1; before < number; before++)
             {
-                // The level before starts, which begins this one's load, and is left at its tally.
-                game.Do(() => { for (int i = 0; i < number - 2; i++) levels[i].state = 4; });
-                game.Frames(2);
+                LevelTemplate done = levels[before - 1];
+                game.WaitUntil(() => GameHarness.Field<bool>(screens, "isLoaded" + before), 6000);
                 game.Press(GameHarness.A);
                 game.WaitFor<GameplayScreen>();
-                Assert.Equal(number - 1, screens.onLevel);
-                game.Do(() => levels[number - 2].state = 4);
+                Assert.Equal(before, screens.onLevel);
+                game.Do(() => done.state = 4);
                 game.Press(GameHarness.Start);
                 game.WaitFor<GameLobby>();
             }
