@@ -18,7 +18,7 @@ namespace JoustingGame.Pipeline
         [DefaultValue(60f)]
         public float TerrainScale { get; set; } = 60f;
 
-        /// <summary>Height of a white pixel; black is 0.</summary>
+        /// <summary>Depth of a black pixel below a white one, which lies at 0.</summary>
         [DefaultValue(640f)]
         public float TerrainBumpiness { get; set; } = 640f;
 
@@ -42,7 +42,7 @@ namespace JoustingGame.Pipeline
             {
                 for (int x = 0; x < width; x++)
                 {
-                    heights[x, y] = heightfield.GetPixel(x, y) * TerrainBumpiness;
+                    heights[x, y] = (heightfield.GetPixel(x, y) - 1) * TerrainBumpiness;
 
                     builder.CreatePosition(startX + x * TerrainScale, heights[x, y],
                                            startZ + y * TerrainScale);

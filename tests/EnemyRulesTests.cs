@@ -87,6 +87,41 @@ namespace JoustingGame.Tests
             });
         }
     
+        [Fact]
+        public void GhostRidersStrikeTheKnightOnceAndFallToTheLanceWithASquadBonus()
+        {
+            game.Do(() =>
+            {
+                GhostRiders riders = new GhostRiders(game.Game);
+                riders.load(ref game.Screens.models);
+                riders.farPlaneDist = 1000;
+                riders.set(4, 1);
+                int health = 100, score = 0;
+                Vector3 step = new Vector3(0, 0, 20);
+
+                // The knight rides at the first rider, who rides at him, until it is within 20.
+                Vector3 knight = new Vector3(0, 12, riders.pos[0].Z - 600);
+                for (int i = 0; i < 600 && !riders.hasStruck[0]; i++)
+                {
+                    knight.Z += 1;
+                    riders.Update(Frame(), knight, knight, step, ref health, ref score);
+                }
+                Assert.Equal(92, health);
+                Assert.True(riders.playHit);
+                riders.Update(Frame(), knight, knight, step, ref health, ref score);
+                Assert.Equal(92, health);
+
+                // A lance step through a rider's plane within about 8.9 of him bests him.
+                riders.Update(Frame(), knight, riders.pos[1] + new Vector3(0, 9, 10), step, ref health, ref score);
+                Assert.False(riders.bested[1]);
+                for (int u = 0; u < 5; u++)
+                    riders.Update(Frame(), knight, riders.pos[u] + new Vector3(2, 2, 10), step, ref health, ref score);
+                Assert.All(riders.bested, Assert.True);
+                // Two for each rider and five for the squad.
+                Assert.Equal(15, score);
+            });
+        }
+
         /// <summary>
         /// Holds the knight still in the row's line until an arrow crosses him, then steps the lance
         /// through each rider's plane where the last update left him.

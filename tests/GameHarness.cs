@@ -191,7 +191,7 @@ namespace JoustingGame.Tests
         /// (when it names one), aims the lance at it with the right stick as control style 1 reads
         /// it, holds A so the lance fires again each time it is back, and stops at the tally.
         /// </summary>
-        internal void PlayToTally(LevelTemplate level, Func<Vector3?> target, int maxFrames)
+        internal void PlayToTally(LevelTemplate level, Func<Vector3?> target, int maxFrames, Func<float?> lane = null)
         {
             long frame = 0;
             Vector2 raw = Vector2.Zero;
@@ -212,6 +212,10 @@ namespace JoustingGame.Tests
                     // A stick to the right moves the knight toward -X.
                     steer = (level.handPos.X - aim.Value.X) / 8f;
                 }
+                // Where a lane is given the knight keeps to it, aiming from there.
+                float? keep = lane?.Invoke();
+                if (keep.HasValue)
+                    steer = (level.knightPos.X - keep.Value) / 8f;
                 // The pad's dead zone bends what is sent: nudge the sent value until the pad reads
                 // what is wanted.
                 Vector2 have = Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).ThumbSticks.Right;

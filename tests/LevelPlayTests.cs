@@ -34,11 +34,27 @@ namespace JoustingGame.Tests
             return GameHarness.Field<T>(owner, name);
         }
 
+        /// <summary>The nearest foe still standing within the lance's reach ahead of the knight.</summary>
+        static Vector3? Foe(LevelTemplate level, params object[] groups)
+        {
+            Vector3? nearest = null;
+            foreach (object group in groups)
+            {
+                Vector3[] pos = Field<Vector3[]>(group, group is DeathRollers ? "manPos" : group is HawkArchers ? "actualPos" : "pos");
+                bool[] bested = Field<bool[]>(group, "bested");
+                for (int i = 0; i < pos.Length; i++)
+                    if (!bested[i] && pos[i].Z > level.knightPos.Z + 20 && pos[i].Z < level.knightPos.Z + 300 &&
+                        (nearest == null || pos[i].Z < nearest.Value.Z))
+                        nearest = pos[i];
+            }
+            return nearest;
+        }
+
         /// <summary>
         /// From the lobby at the given level (the ones before it at their tally), starts that level
         /// and plays it to its tally, then leaves it for the lobby at the next marker.
         /// </summary>
-        void Play(int number, Func<LevelTemplate, Func<Vector3?>> target)
+        void Play(int number, Func<LevelTemplate, Func<Vector3?>> target, Func<LevelTemplate, Func<float?>> lane = null)
         {
             GameLobby lobby = campaign.ToLobby();
             LevelTemplate[] levels = { screens.level1, screens.level2, screens.level3, screens.level4,
@@ -62,7 +78,7 @@ namespace JoustingGame.Tests
             game.WaitFor<GameplayScreen>();
             Assert.Equal(number, screens.onLevel);
 
-            game.PlayToTally(level, target(level), 25000);
+            game.PlayToTally(level, target(level), 25000, lane?.Invoke(level));
 
             Assert.True(level.score > 0);
             Assert.InRange(level.health, 1, 100);
@@ -112,6 +128,110 @@ namespace JoustingGame.Tests
                             return archers.pos[i];
                     return boss.state == 3 ? Field<Vector3>(boss, "numberTwoPos") : (Vector3?)null;
                 };
+            });
+        }
+
+        [Fact]
+        public void Level4PlaysThroughTheWizardToItsTally()
+        {
+            Play(4, level =>
+            {
+                Boss4 boss = Field<Boss4>(level, "boss");
+                object riders = Field<object>(level, "ghostRiders");
+                object[] foes = { riders, Field<object>(level, "swordsmen1"), Field<object>(level, "bowmen1"), Field<object>(level, "bowmen2") };
+                return () =>
+                {
+                    if (Field<int>(level, "sector") < 6)
+                        return Foe(level, foes);
+                    // The wizard is hit while it charges its ball; between times its riders.
+                    if (boss.attackMode == 0 && boss.attackCounter < 100 && !Field<bool>(boss, "hit"))
+                        return boss.wizzardPos;
+                    return Foe(level, riders) ?? boss.wizzardPos;
+                };
+            }, level => () =>
+            {
+                // Before the spikes rise the knight moves to the nearest gap between them.
+                Boss4 boss = Field<Boss4>(level, "boss");
+                if (Field<int>(level, "sector") < 6 || boss.attackMode != 1 || boss.attackCounter < 60)
+                    return null;
+                return new[] { -150f, -49, 48, 150 }.OrderBy(gap => Math.Abs(gap - level.knightPos.X)).First();
+            });
+        }
+
+        [Fact]
+        public void Level5PlaysThroughTheChariotToItsTally()
+        {
+            Play(5, level =>
+            {
+                Boss5 boss = Field<Boss5>(level, "boss");
+                HawkArchers hawks = Field<HawkArchers>(level, "hawkArchers1");
+                object[] foes = { Field<object>(level, "swordsmen1"), Field<object>(level, "swordsmen2"), Field<object>(level, "bowmen1"),
+                                  Field<object>(level, "horseArchers1"), Field<object>(level, "deathRollers1"), hawks,
+                                  Field<object>(level, "hawkArchers2") };
+                return () =>
+                {
+                    if (Field<int>(level, "sector") < 7)
+                        return Foe(level, foes);
+                    if ((boss.state == 4 || boss.state == 7) && hawks.on)
+                        for (int i = 0; i < 5; i++)
+                            if (!hawks.bested[i])
+                                return hawks.actualPos[i];
+                    return boss.actualPos;
+                };
+            });
+        }
+
+        [Fact]
+        public void Level6PlaysThroughTheDragonToItsTally()
+        {
+            Play(6, level =>
+            {
+                Boss6 boss = Field<Boss6>(level, "boss");
+                object[] foes = { Field<object>(level, "swordsmen1"), Field<object>(level, "swordsmen2"), Field<object>(level, "bowmen1"),
+                                  Field<object>(level, "bowmen2"), Field<object>(level, "hawkArchers1"),
+                                  Field<object>(level, "deathRollers1"), Field<object>(level, "deathRollers2") };
+                return () => Field<int>(level, "sector") < 10 ? Foe(level, foes) : boss.actualBosPos;
+            }, level => () =>
+            {
+                // While a fireball comes the knight keeps 40 to the side of it.
+                Boss6 boss = Field<Boss6>(level, "boss");
+                int mode = Field<int>(boss, "attackMode");
+                if (Field<int>(level, "sector") < 10 || (mode != 3 && mode != 5 && mode != 6) || Field<int>(boss, "attackCounter") < 100)
+                    return null;
+                return boss.fireBallPos.X + (boss.fireBallPos.X < 0 ? 40 : -40);
+            });
+        }
+
+        [Fact]
+        public void Level7PlaysThroughTheWizardsToItsTally()
+        {
+            Play(7, level =>
+            {
+                Boss7a boss = Field<Boss7a>(level, "boss");
+                object riders = Field<object>(level, "ghostRiders");
+                return () =>
+                {
+                    int sector = Field<int>(level, "sector");
+                    if (sector == 3 || sector == 4)
+                    {
+                        // Boss7a is hit while it charges its ball; between times its riders.
+                        if (boss.attackMode == 0 && boss.attackCounter < 100 && !Field<bool>(boss, "hit"))
+                            return boss.wizzardPos;
+                        return Foe(level, riders) ?? boss.wizzardPos;
+                    }
+                    return sector >= 9 && sector <= 16 ? Field<Vector3>(level, "actualBossPos") : (Vector3?)null;
+                };
+            }, level => () =>
+            {
+                int sector = Field<int>(level, "sector");
+                Boss7a boss = Field<Boss7a>(level, "boss");
+                // Before Boss7a's spikes rise the knight moves to the nearest gap between them.
+                if ((sector == 3 || sector == 4) && boss.attackMode == 1 && boss.attackCounter >= 60)
+                    return new[] { -49f, 48 }.OrderBy(gap => Math.Abs(gap - level.knightPos.X)).First();
+                // While the final wizard's shield is up the knight rides over the next stone.
+                if (sector == 9 || sector == 11 || sector == 13)
+                    return Field<Vector3[]>(level, "targetStonePos").Where(stone => stone.Z >= level.knightPos.Z).OrderBy(stone => stone.Z).First().X;
+                return null;
             });
         }
     }

@@ -82,7 +82,7 @@ namespace JoustingGame.Tests
             game.WaitFor<GameplayScreen>();
             Assert.Equal(game.Screens.controlStyle, game.Screens.level3.controlStyle);
             Assert.Equal(!invert, game.Screens.level3.invertY);
-            game.Do(() => game.Screens.invertControls = invert);
+            game.Do(() => { game.Screens.invertControls = invert; game.Screens.controlStyle = style; });
         }
 
         [Fact]
