@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -184,6 +185,41 @@ namespace JoustingGame.Tests
                 }, 15000);
                 Assert.Equal(5, score);
                 Assert.Equal(0, bossHealth);
+            });
+        }
+    
+
+        [Fact]
+        public void FinalWizardsShieldFallsToEightStonesInARowAndAMissStartsTheNotesAgain()
+        {
+            Level7 level = game.Screens.level7;
+            Assert.True(level.loadContent(ref game.Screens.models));
+            game.Do(() =>
+            {
+                level.reset();
+                typeof(LevelTemplate).GetField("sector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(level, 7);
+                Func<int> sector = () => GameHarness.Field<int>(level, "sector");
+                Func<int> note = () => GameHarness.Field<int>(level, "noteIndex");
+                Vector3[] stones = GameHarness.Field<Vector3[]>(level, "targetStonePos");
+                // The knight is put on the next stone's line, or 40 beside it, before each frame.
+                int aside = 0;
+                Action ride = () =>
+                {
+                    float x = stones.Where(stone => stone.Z >= level.knightPos.Z).OrderBy(stone => stone.Z).Select(stone => stone.X).DefaultIfEmpty(0).First();
+                    level.knightPos.X = x + (x > 0 ? -aside : aside);
+                    level.Update(Frame());
+                };
+
+                // The wizard glides in; then each stone ridden over sounds a note two higher.
+                Until(() => sector() == 9, ride, 500);
+                Until(() => note() != 0, ride, 100);
+                Assert.Equal(2, note());
+                aside = 40;
+                Until(() => note() == 0, ride, 100);
+                aside = 0;
+                Until(() => sector() == 10, ride, 8 * 60 + 60);
+                Assert.False(GameHarness.Field<bool>(level, "shieldUp"));
+                level.reset();
             });
         }
     }

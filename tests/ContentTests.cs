@@ -39,8 +39,9 @@ namespace JoustingGame.Tests
                 {
                     level.reset();
                     level.Update(new GameTime());
-                    // On the map the knight rides 12 above the (flat) ground; off it, at 100.
-                    Assert.Equal(12, level.knightPos.Y, 3);
+                    // On the map the knight rides 12 above the flat ground, which the placeholder's
+                    // grey of 100 lays 640 × (1 - 100/255) below white's 0; off it, at 100.
+                    Assert.Equal(12 - 640 * (1 - 100 / 255f), level.knightPos.Y, 3);
                 }
                 foreach (LevelTemplate level in levels)
                     level.reset();
