@@ -197,8 +197,8 @@ namespace JoustingGame.Tests
             Vector2 raw = Vector2.Zero;
             EachFrame = () =>
             {
-                // Every tenth frame is drawn: the ride is long and its drawing is the same.
-                if (++frame % 10 != 0)
+                // One frame in sixty is drawn: the ride is long and its drawing is the same.
+                if (++frame % 60 != 0)
                     Game.SuppressDraw();
                 Vector3? aim = target();
                 Vector2 want = Vector2.Zero;
