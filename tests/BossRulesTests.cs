@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Xunit;
+using static JoustingGame.Tests.EnemyRulesTests;
 
 namespace JoustingGame.Tests
 {
@@ -18,11 +19,6 @@ namespace JoustingGame.Tests
         {
             this.game = game;
             game.WaitUntil(() => game.Screens.isLoaded, 3000);
-        }
-
-        static GameTime Frame()
-        {
-            return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
         }
 
         static void Until(Func<bool> done, Action step, int most)

@@ -16,7 +16,8 @@ namespace JoustingGame.Tests
             game.WaitUntil(() => game.Screens.isLoaded, 3000);
         }
 
-        static GameTime Frame()
+        /// <summary>One update at 60 per second.</summary>
+        internal static GameTime Frame()
         {
             return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
         }
