@@ -51,6 +51,26 @@ namespace JoustingGame.Tests
         }
 
         /// <summary>
+        /// Boss4's or Boss7a's wizard while it charges its ball, the only time the lance can hit
+        /// it; between times the nearest of its riders.
+        /// </summary>
+        static Vector3 Wizard(LevelTemplate level, dynamic boss, object riders)
+        {
+            Vector3 wizard = boss.wizzardPos;
+            if (boss.attackMode == 0 && boss.attackCounter < 100 && !Field<bool>(boss, "hit"))
+                return wizard;
+            return Foe(level, riders) ?? wizard;
+        }
+
+        /// <summary>The gap between the wizard's spikes nearest the knight, once they are about to rise.</summary>
+        static float? SpikeGap(LevelTemplate level, dynamic boss, params float[] gaps)
+        {
+            if (boss.attackMode != 1 || boss.attackCounter < 60)
+                return null;
+            return gaps.OrderBy(gap => Math.Abs(gap - level.knightPos.X)).First();
+        }
+
+        /// <summary>
         /// From the lobby at the given level (the ones before it at their tally), starts that level
         /// and plays it to its tally, then leaves it for the lobby at the next marker.
         /// </summary>
@@ -139,22 +159,11 @@ namespace JoustingGame.Tests
                 Boss4 boss = Field<Boss4>(level, "boss");
                 object riders = Field<object>(level, "ghostRiders");
                 object[] foes = { riders, Field<object>(level, "swordsmen1"), Field<object>(level, "bowmen1"), Field<object>(level, "bowmen2") };
-                return () =>
-                {
-                    if (Field<int>(level, "sector") < 6)
-                        return Foe(level, foes);
-                    // The wizard is hit while it charges its ball; between times its riders.
-                    if (boss.attackMode == 0 && boss.attackCounter < 100 && !Field<bool>(boss, "hit"))
-                        return boss.wizzardPos;
-                    return Foe(level, riders) ?? boss.wizzardPos;
-                };
-            }, level => () =>
+                return () => Field<int>(level, "sector") < 6 ? Foe(level, foes) : Wizard(level, boss, riders);
+            }, level =>
             {
-                // Before the spikes rise the knight moves to the nearest gap between them.
                 Boss4 boss = Field<Boss4>(level, "boss");
-                if (Field<int>(level, "sector") < 6 || boss.attackMode != 1 || boss.attackCounter < 60)
-                    return null;
-                return new[] { -150f, -49, 48, 150 }.OrderBy(gap => Math.Abs(gap - level.knightPos.X)).First();
+                return () => Field<int>(level, "sector") < 6 ? null : SpikeGap(level, boss, -150, -49, 48, 150);
             });
         }
 
@@ -191,14 +200,17 @@ namespace JoustingGame.Tests
                                   Field<object>(level, "bowmen2"), Field<object>(level, "hawkArchers1"),
                                   Field<object>(level, "deathRollers1"), Field<object>(level, "deathRollers2") };
                 return () => Field<int>(level, "sector") < 10 ? Foe(level, foes) : boss.actualBosPos;
-            }, level => () =>
+            }, level =>
             {
                 // While a fireball comes the knight keeps 40 to the side of it.
                 Boss6 boss = Field<Boss6>(level, "boss");
-                int mode = Field<int>(boss, "attackMode");
-                if (Field<int>(level, "sector") < 10 || (mode != 3 && mode != 5 && mode != 6) || Field<int>(boss, "attackCounter") < 100)
-                    return null;
-                return boss.fireBallPos.X + (boss.fireBallPos.X < 0 ? 40 : -40);
+                return () =>
+                {
+                    int mode = Field<int>(boss, "attackMode");
+                    if (Field<int>(level, "sector") < 10 || (mode != 3 && mode != 5 && mode != 6) || Field<int>(boss, "attackCounter") < 100)
+                        return null;
+                    return boss.fireBallPos.X + (boss.fireBallPos.X < 0 ? 40 : -40);
+                };
             });
         }
 
@@ -213,25 +225,23 @@ namespace JoustingGame.Tests
                 {
                     int sector = Field<int>(level, "sector");
                     if (sector == 3 || sector == 4)
-                    {
-                        // Boss7a is hit while it charges its ball; between times its riders.
-                        if (boss.attackMode == 0 && boss.attackCounter < 100 && !Field<bool>(boss, "hit"))
-                            return boss.wizzardPos;
-                        return Foe(level, riders) ?? boss.wizzardPos;
-                    }
+                        return Wizard(level, boss, riders);
                     return sector >= 9 && sector <= 16 ? Field<Vector3>(level, "actualBossPos") : (Vector3?)null;
                 };
-            }, level => () =>
+            }, level =>
             {
-                int sector = Field<int>(level, "sector");
                 Boss7a boss = Field<Boss7a>(level, "boss");
-                // Before Boss7a's spikes rise the knight moves to the nearest gap between them.
-                if ((sector == 3 || sector == 4) && boss.attackMode == 1 && boss.attackCounter >= 60)
-                    return new[] { -49f, 48 }.OrderBy(gap => Math.Abs(gap - level.knightPos.X)).First();
-                // While the final wizard's shield is up the knight rides over the next stone.
-                if (sector == 9 || sector == 11 || sector == 13)
-                    return Field<Vector3[]>(level, "targetStonePos").Where(stone => stone.Z >= level.knightPos.Z).OrderBy(stone => stone.Z).First().X;
-                return null;
+                Vector3[] stones = Field<Vector3[]>(level, "targetStonePos");
+                return () =>
+                {
+                    int sector = Field<int>(level, "sector");
+                    if (sector == 3 || sector == 4)
+                        return SpikeGap(level, boss, -49, 48);
+                    // While the final wizard's shield is up the knight rides over the next stone.
+                    if (sector == 9 || sector == 11 || sector == 13)
+                        return stones.Where(stone => stone.Z >= level.knightPos.Z).OrderBy(stone => stone.Z).First().X;
+                    return null;
+                };
             });
         }
     }
