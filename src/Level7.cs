@@ -825,9 +825,9 @@ namespace JoustingGame
                     targetStonePos[1].Z -= 3840;
                     targetStonePos[2].Z -= 3840;
 
+                    ballPos.Z -= 3840;
                     for (int i = 0; i < 5; i++)
                     {
-                        ballPos.Z -= 3840;
                         spikePoses[i].Z -= 3840;
                     }
                 }

@@ -218,5 +218,35 @@ namespace JoustingGame.Tests
                 level.reset();
             });
         }
+
+        /// <summary>
+        /// The final wizard's ball strikes the riding knight for 5 and its spikes for 10, the spikes
+        /// only in their lanes: at X 24 he meets both, at X 40, between lanes, the ball alone.
+        /// </summary>
+        [Fact]
+        public void FinalWizardsBallStrikesForFiveAndItsSpikesForTenInTheirLanes()
+        {
+            Level7 level = game.Screens.level7;
+            Assert.True(level.loadContent(ref game.Screens.models));
+            game.Do(() =>
+            {
+                foreach (int x in new[] { 24, 40 })
+                {
+                    level.reset();
+                    typeof(LevelTemplate).GetField("sector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(level, 7);
+                    var losses = new System.Collections.Generic.SortedSet<int>();
+                    for (int i = 0; i < 1200; i++)
+                    {
+                        level.knightPos.X = x;
+                        int health = level.health;
+                        level.Update(Frame());
+                        if (level.health < health)
+                            losses.Add(health - level.health);
+                    }
+                    Assert.Equal(x == 24 ? new[] { 5, 10 } : new[] { 5 }, losses);
+                }
+                level.reset();
+            });
+        }
     }
 }

@@ -247,5 +247,47 @@ namespace JoustingGame.Tests
                 Assert.Equal(-MathHelper.PiOver2, GameHarness.Field<float>(gate, "openRot"), 4);
             });
         }
+
+        /// <summary>
+        /// Level 4's tree trunks and Level 5's house walls: riding into one costs 10 health once,
+        /// and riding just beside it costs nothing.
+        /// </summary>
+        [Fact]
+        public void TreesAndHousesStrikeTheKnightRidingIntoThemOnce()
+        {
+            Level4 level4 = game.Screens.level4;
+            Level5 level5 = game.Screens.level5;
+            Assert.True(level4.loadContent(ref game.Screens.models));
+            Assert.True(level5.loadContent(ref game.Screens.models));
+            game.Do(() =>
+            {
+                // The riders and soldiers of those sectors are put back where they wait far behind.
+                GameHarness.Field<GhostRiders>(level4, "ghostRiders").set(4, 1);
+                foreach (string group in new[] { "bowmen1", "swordsmen1", "swordsmen2" })
+                    GameHarness.Field<dynamic>(level5, group).set(5, 1);
+                // Sector 4 checks tree group 7, whose first trunk stands at X -3, Z 5173 and hits
+                // under 7.75 across; sector 5 checks the wall at Z 9568 from X 18 to 106.
+                RideThrough(level4, 4, 5173, -3 + 7, -3 + 8);
+                RideThrough(level5, 5, 9568, 19, 17);
+            });
+        }
+
+        static void RideThrough(LevelTemplate level, int sector, float z, float into, float beside)
+        {
+            foreach (float x in new[] { into, beside })
+            {
+                level.reset();
+                typeof(LevelTemplate).GetField("sector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(level, sector);
+                // Held in line from 50 short, so no steering is left in the stick average.
+                level.knightPos = new Vector3(0, 0, z - 50);
+                while (level.knightPos.Z < z + 7)
+                {
+                    level.knightPos.X = x;
+                    level.Update(Frame());
+                }
+                Assert.Equal(x == into ? 90 : 100, level.health);
+            }
+            level.reset();
+        }
     }
 }
