@@ -41,7 +41,7 @@ namespace JoustingGame.Tests
             });
         }
 
-        LevelTemplate[] Levels()
+        internal LevelTemplate[] Levels()
         {
             return new LevelTemplate[] { screens.level1, screens.level2, screens.level3, screens.level4,
                                          screens.level5, screens.level6, screens.level7 };

@@ -70,15 +70,11 @@ namespace JoustingGame.Tests
             return gaps.OrderBy(gap => Math.Abs(gap - level.knightPos.X)).First();
         }
 
-        /// <summary>
-        /// From the lobby at the given level (the ones before it at their tally), starts that level
-        /// and plays it to its tally, then leaves it for the lobby at the next marker.
-        /// </summary>
-        void Play(int number, Func<LevelTemplate, Func<Vector3?>> target, Func<LevelTemplate, Func<float?>> lane = null)
+        /// <summary>From the lobby at the given level (the ones before it at their tally), starts that level.</summary>
+        GameLobby Start(int number)
         {
             GameLobby lobby = campaign.ToLobby();
-            LevelTemplate[] levels = { screens.level1, screens.level2, screens.level3, screens.level4,
-                                       screens.level5, screens.level6, screens.level7 };
+            LevelTemplate[] levels = campaign.Levels();
             // Each level before starts from the lobby, which begins the next one's load, as
             // GameLobby writes it, and is left at its tally.
             for (int before = 1; before < number; before++)
@@ -92,12 +88,21 @@ namespace JoustingGame.Tests
                 game.Press(GameHarness.Start);
                 game.WaitFor<GameLobby>();
             }
-            LevelTemplate level = levels[number - 1];
             game.WaitUntil(() => GameHarness.Field<bool>(screens, "isLoaded" + number), 6000);
             game.Press(GameHarness.A);
             game.WaitFor<GameplayScreen>();
             Assert.Equal(number, screens.onLevel);
+            return lobby;
+        }
 
+        /// <summary>
+        /// From the lobby at the given level, starts that level and plays it to its tally, then
+        /// leaves it for the lobby at the next marker.
+        /// </summary>
+        void Play(int number, Func<LevelTemplate, Func<Vector3?>> target, Func<LevelTemplate, Func<float?>> lane = null)
+        {
+            GameLobby lobby = Start(number);
+            LevelTemplate level = campaign.Levels()[number - 1];
             game.PlayToTally(level, target(level), 25000, lane?.Invoke(level));
 
             Assert.True(level.score > 0);
@@ -243,6 +248,37 @@ namespace JoustingGame.Tests
                     return null;
                 };
             });
+        }
+
+        /// <summary>
+        /// In a campaign level the pause menu's Restart Level takes the knight back to his start,
+        /// and Quit Game resets the level and returns to the lobby at the same marker.
+        /// </summary>
+        [Fact]
+        public void Level4PauseRestartsAndQuitsToTheLobby()
+        {
+            GameLobby lobby = Start(4);
+            LevelTemplate level = screens.level4;
+            game.Frames(60);
+            float ridden = game.Do(() => level.knightPos.Z);
+            Assert.True(ridden > 60);
+            game.Press(GameHarness.Start);
+            game.WaitFor<PauseMenuScreen>();
+            game.Press(GameHarness.Down);
+            game.Press(GameHarness.A);
+            game.WaitFor<GameplayScreen>();
+            Assert.True(game.Do(() => level.knightPos.Z) < ridden);
+
+            game.Press(GameHarness.Start);
+            game.WaitFor<PauseMenuScreen>();
+            game.Press(GameHarness.Up);
+            game.Press(GameHarness.A);
+            game.WaitFor<MessageBoxScreen>();
+            game.Press(GameHarness.A);
+            game.WaitFor<GameLobby>();
+            Assert.DoesNotContain(game.ScreenStack(), s => s is GameplayScreen);
+            Assert.Equal(4, game.Do(() => Field<int>(lobby, "level")));
+            Assert.Equal(0, game.Do(() => level.state));
         }
     }
 }
