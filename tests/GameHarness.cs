@@ -174,6 +174,15 @@ namespace JoustingGame.Tests
             Frames(3);
         }
 
+        /// <summary>Opens the pause menu with the given button and picks the entry one step up or down from Resume.</summary>
+        internal void Pause(int open, int move)
+        {
+            Press(open);
+            WaitFor<PauseMenuScreen>();
+            Press(move);
+            Press(A);
+        }
+
         /// <summary>On the game's thread.</summary>
         internal void SetButton(int button, bool down)
         {

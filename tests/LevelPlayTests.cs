@@ -262,17 +262,11 @@ namespace JoustingGame.Tests
             game.Frames(60);
             float ridden = game.Do(() => level.knightPos.Z);
             Assert.True(ridden > 60);
-            game.Press(GameHarness.Start);
-            game.WaitFor<PauseMenuScreen>();
-            game.Press(GameHarness.Down);
-            game.Press(GameHarness.A);
+            game.Pause(GameHarness.Start, GameHarness.Down);
             game.WaitFor<GameplayScreen>();
             Assert.True(game.Do(() => level.knightPos.Z) < ridden);
 
-            game.Press(GameHarness.Start);
-            game.WaitFor<PauseMenuScreen>();
-            game.Press(GameHarness.Up);
-            game.Press(GameHarness.A);
+            game.Pause(GameHarness.Start, GameHarness.Up);
             game.WaitFor<MessageBoxScreen>();
             game.Press(GameHarness.A);
             game.WaitFor<GameLobby>();

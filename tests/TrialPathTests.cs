@@ -118,17 +118,11 @@ namespace JoustingGame.Tests
             game.Frames(10);
             Assert.True(game.Do(() => level.knightPos.Z) > ridden);
 
-            game.Press(GameHarness.Back);
-            game.WaitFor<PauseMenuScreen>();
-            game.Press(GameHarness.Down);
-            game.Press(GameHarness.A);
+            game.Pause(GameHarness.Back, GameHarness.Down);
             game.WaitFor<GameplayScreen>();
             Assert.True(game.Do(() => level.knightPos.Z) < ridden);
 
-            game.Press(GameHarness.Start);
-            game.WaitFor<PauseMenuScreen>();
-            game.Press(GameHarness.Up);
-            game.Press(GameHarness.A);
+            game.Pause(GameHarness.Start, GameHarness.Up);
             game.WaitFor<MessageBoxScreen>();
             game.Press(GameHarness.A);
             game.WaitUntil(() => !game.Screens.GetScreens().Any(s => s is GameplayScreen), 600);
