@@ -193,7 +193,7 @@ namespace JoustingGame.Tests
             game.Do(() =>
             {
                 level.reset();
-                typeof(LevelTemplate).GetField("sector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(level, 7);
+                GameHarness.SetField(level, "sector", 7);
                 Func<int> sector = () => GameHarness.Field<int>(level, "sector");
                 Func<int> note = () => GameHarness.Field<int>(level, "noteIndex");
                 Vector3[] stones = GameHarness.Field<Vector3[]>(level, "targetStonePos");
@@ -233,7 +233,7 @@ namespace JoustingGame.Tests
                 foreach (int x in new[] { 24, 40 })
                 {
                     level.reset();
-                    typeof(LevelTemplate).GetField("sector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(level, 7);
+                    GameHarness.SetField(level, "sector", 7);
                     var losses = new System.Collections.Generic.SortedSet<int>();
                     for (int i = 0; i < 1200; i++)
                     {

@@ -277,7 +277,7 @@ namespace JoustingGame.Tests
             foreach (float x in new[] { into, beside })
             {
                 level.reset();
-                typeof(LevelTemplate).GetField("sector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(level, sector);
+                GameHarness.SetField(level, "sector", sector);
                 // Held in line from 50 short, so no steering is left in the stick average.
                 level.knightPos = new Vector3(0, 0, z - 50);
                 while (level.knightPos.Z < z + 7)

@@ -141,11 +141,21 @@ namespace JoustingGame.Tests
 
         internal static T Field<T>(object owner, string name)
         {
+            return (T)FieldInfo(owner, name).GetValue(owner);
+        }
+
+        internal static void SetField(object owner, string name, object value)
+        {
+            FieldInfo(owner, name).SetValue(owner, value);
+        }
+
+        static System.Reflection.FieldInfo FieldInfo(object owner, string name)
+        {
             for (Type type = owner.GetType(); type != null; type = type.BaseType)
             {
                 var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
                 if (field != null)
-                    return (T)field.GetValue(owner);
+                    return field;
             }
             throw new ArgumentException(name);
         }
