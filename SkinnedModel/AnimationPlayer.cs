@@ -22,9 +22,6 @@ namespace SkinnedModel
 
         public AnimationPlayer(SkinningData skinningData)
         {
-            if (skinningData == null)
-                throw new ArgumentNullException("skinningData");
-
             skinningDataValue = skinningData;
 
             boneTransforms = new Matrix[skinningData.BindPose.Count];
@@ -38,9 +35,6 @@ namespace SkinnedModel
         /// </summary>
         public void StartClip(AnimationClip clip)
         {
-            if (clip == null)
-                throw new ArgumentNullException("clip");
-
             currentClipValue = clip;
             currentTimeValue = TimeSpan.Zero;
             currentKeyframe = 0;
@@ -60,9 +54,6 @@ namespace SkinnedModel
         /// </summary>
         void UpdateBoneTransforms(TimeSpan time, bool relativeToCurrentTime)
         {
-            if (currentClipValue == null)
-                throw new InvalidOperationException("AnimationPlayer.Update was called before StartClip");
-
             if (relativeToCurrentTime)
             {
                 time += currentTimeValue;
@@ -70,9 +61,6 @@ namespace SkinnedModel
                 while (time >= currentClipValue.Duration && currentClipValue.Duration > TimeSpan.Zero)
                     time -= currentClipValue.Duration;
             }
-
-            if (time < TimeSpan.Zero || time > currentClipValue.Duration)
-                throw new ArgumentOutOfRangeException("time");
 
             // Going back in time replays the keyframes from the start.
             if (time < currentTimeValue)

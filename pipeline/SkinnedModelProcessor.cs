@@ -59,7 +59,9 @@ namespace JoustingGame.Pipeline
 
         /// <summary>
         /// The importer's materials become SkinnedMaterialContent, which the game reads back as
-        /// SkinnedEffect, keeping any texture they carry.
+        /// SkinnedEffect, keeping any texture they carry. DefaultEffect alone does not serve:
+        /// MonoGame writes OpenAssetImporter's plain MaterialContent as it is, which the game
+        /// cannot read.
         /// </summary>
         protected override MaterialContent ConvertMaterial(MaterialContent material,
                                                            ContentProcessorContext context)

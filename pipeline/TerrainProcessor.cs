@@ -1,5 +1,3 @@
-using System;
-using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content.Pipeline;
 using Microsoft.Xna.Framework.Content.Pipeline.Graphics;
@@ -15,12 +13,10 @@ namespace JoustingGame.Pipeline
     [ContentProcessor(DisplayName = "Terrain - JoustingGame")]
     public class TerrainProcessor : ContentProcessor<Texture2DContent, ModelContent>
     {
-        [DefaultValue(60f)]
-        public float TerrainScale { get; set; } = 60f;
+        const float terrainScale = 60f;
 
         /// <summary>Depth of a black pixel below a white one, which lies at 0.</summary>
-        [DefaultValue(640f)]
-        public float TerrainBumpiness { get; set; } = 640f;
+        const float terrainBumpiness = 640f;
 
         public override ModelContent Process(Texture2DContent input, ContentProcessorContext context)
         {
@@ -35,17 +31,17 @@ namespace JoustingGame.Pipeline
             float[,] heights = new float[width, height];
 
             // Integer halves, as HeightMapInfo places the map.
-            float startX = -(width - 1) / 2 * TerrainScale;
-            float startZ = -(height - 1) / 2 * TerrainScale;
+            float startX = -(width - 1) / 2 * terrainScale;
+            float startZ = -(height - 1) / 2 * terrainScale;
 
             for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
-                    heights[x, y] = (heightfield.GetPixel(x, y) - 1) * TerrainBumpiness;
+                    heights[x, y] = (heightfield.GetPixel(x, y) - 1) * terrainBumpiness;
 
-                    builder.CreatePosition(startX + x * TerrainScale, heights[x, y],
-                                           startZ + y * TerrainScale);
+                    builder.CreatePosition(startX + x * terrainScale, heights[x, y],
+                                           startZ + y * terrainScale);
                 }
             }
 
@@ -53,19 +49,17 @@ namespace JoustingGame.Pipeline
             material.DiffuseColor = new Vector3(0.45f, 0.6f, 0.3f);
             builder.SetMaterial(material);
 
-            int texCoordId = builder.CreateVertexChannel<Vector2>(VertexChannelNames.TextureCoordinate(0));
-
             for (int y = 0; y < height - 1; y++)
             {
                 for (int x = 0; x < width - 1; x++)
                 {
-                    AddVertex(builder, texCoordId, width, x, y);
-                    AddVertex(builder, texCoordId, width, x + 1, y);
-                    AddVertex(builder, texCoordId, width, x + 1, y + 1);
+                    builder.AddTriangleVertex(x + y * width);
+                    builder.AddTriangleVertex(x + 1 + y * width);
+                    builder.AddTriangleVertex(x + 1 + (y + 1) * width);
 
-                    AddVertex(builder, texCoordId, width, x, y);
-                    AddVertex(builder, texCoordId, width, x + 1, y + 1);
-                    AddVertex(builder, texCoordId, width, x, y + 1);
+                    builder.AddTriangleVertex(x + y * width);
+                    builder.AddTriangleVertex(x + 1 + (y + 1) * width);
+                    builder.AddTriangleVertex(x + (y + 1) * width);
                 }
             }
 
@@ -73,16 +67,9 @@ namespace JoustingGame.Pipeline
 
             ModelContent model = context.Convert<MeshContent, ModelContent>(terrainMesh, "ModelProcessor");
 
-            model.Tag = new HeightMapInfoContent(heights, TerrainScale);
+            model.Tag = new HeightMapInfoContent(heights, terrainScale);
 
             return model;
-        }
-
-        static void AddVertex(MeshBuilder builder, int texCoordId, int w, int x, int y)
-        {
-            builder.SetVertexChannelData(texCoordId, new Vector2(x, y) * 0.1f);
-
-            builder.AddTriangleVertex(x + y * w);
         }
     }
 }

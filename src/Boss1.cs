@@ -394,8 +394,8 @@ namespace JoustingGame
         {
             Matrix[] bones = animationPlayerShip.GetSkinTransforms();
 
-            // The world transform is folded into the matrix passed as "View", because the skinned
-            // effect has no separate world parameter here. The X rotation stands the model up.
+            // The world transform is folded into the matrix passed as "View", and the skinned
+            // effect is given no separate world matrix here. The X rotation stands the model up.
             Matrix modelTransforms = Matrix.CreateRotationX(-(float)Math.PI / 2) * Matrix.CreateRotationY(0) * Matrix.CreateTranslation(shipPos) *
                 Matrix.CreateLookAt(cameraPos, cameraLookAt, Vector3.Up);
 

@@ -317,8 +317,6 @@ namespace JoustingGame {
             Matrix projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, aspectRatio, 1, farPlaneDist);
 
             foreach (ModelMesh mesh in wizzard.Meshes) {
-                // The wizard's effect must expose alpha, Bones, View and Projection parameters, or
-                // these lookups fail.
                 foreach (SkinnedEffect effect in mesh.Effects) {
                     effect.Alpha = alpha;
                     effect.SetBoneTransforms(bones);

@@ -110,7 +110,7 @@ namespace JoustingGame
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont font = ScreenManager.Font;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             string labels = "Level 1" + "\n" + "Level 2" + "\n" + "Level 3" +
                 "\n" + "Level 4" + "\n" + "Level 5" + "\n" + "Level 6"+ "\n" + "Level 7";

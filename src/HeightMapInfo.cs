@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 
 namespace JoustingGame
@@ -17,9 +16,6 @@ namespace JoustingGame
 
         public HeightMapInfo(float[,] heights, float terrainScale)
         {
-            if (heights == null)
-                throw new ArgumentNullException("heights");
-
             this.terrainScale = terrainScale;
             this.heights = heights;
 

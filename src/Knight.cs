@@ -119,7 +119,7 @@ namespace JoustingGame
         }
 
         /// <summary>
-        /// The world transform is folded into the View parameter, because the skinned effect takes
+        /// The world transform is folded into the View parameter, and the skinned effect is given
         /// bones, view and projection but no separate world matrix.
         /// </summary>
         public void DrawKnight(Vector3 knightPos, Vector3 cameraPos, Vector3 cameraLookAt, float aspectRatio, float knightBearing)

@@ -76,7 +76,7 @@ namespace JoustingGame
 
                 Color color = Color.White * (TransitionAlpha / 255f);
 
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
                 spriteBatch.DrawString(font, message, textPosition, color);
                 spriteBatch.End();
             }

@@ -168,7 +168,7 @@ namespace JoustingGame
                 position.X += transitionOffset * 512;
 
             // Draw each menu entry in turn.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             for (int i = 0; i < menuEntries.Count; i++)
             {
                 MenuEntry menuEntry = menuEntries[i];

@@ -158,7 +158,7 @@ namespace JoustingGame
             Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
            //The SpriteBatch begins here.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             // Draw the background rectangle.
             spriteBatch.Draw(gradientTexture, backgroundRectangle, color);
 

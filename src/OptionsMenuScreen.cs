@@ -203,7 +203,7 @@ namespace JoustingGame
 
                 SpriteBatch spriteBatchB = ScreenManager.SpriteBatch;
 
-                spriteBatchB.Begin();
+                spriteBatchB.Begin(SpriteBlendMode.AlphaBlend);
 
                 spriteBatchB.Draw(map, fullscreen, Color.White);
 
@@ -220,7 +220,7 @@ namespace JoustingGame
 
                 SpriteBatch spriteBatchB = ScreenManager.SpriteBatch;
 
-                spriteBatchB.Begin();
+                spriteBatchB.Begin(SpriteBlendMode.AlphaBlend);
 
                 
                 // ControlStyle must stay within 1 to 4 here, or the array index goes out of range.

@@ -69,7 +69,7 @@ namespace JoustingGame
 				position.X += transitionOffset * 512;
 			}
 
-			spriteBatch.Begin();
+			spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 			Vector2 titlePosition = new Vector2(620, 300);
 			// Half the text size is the origin, so the title is scaled and placed about its
 			// centre.

@@ -360,7 +360,7 @@ namespace JoustingGame
         {
             Viewport viewport = GraphicsDevice.Viewport;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // alpha is cast to byte and must stay within 0-255. 0 leaves the frame unchanged, 128
             // darkens it by about half, and 255 is fully black.

@@ -220,8 +220,6 @@ namespace JoustingGame
             {
                 foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    // The trebuchet's effect must have parameters named Bones, View and
-                    // Projection.
                     effect.SetBoneTransforms(skinTransforms);
                     effect.View = world1;
                     effect.Projection = projection;

@@ -673,7 +673,7 @@ namespace JoustingGame
 
                     if (!bested[u])
                     {
-                        // The skinned effect takes no world matrix, so the per-archer world
+                        // The skinned effect is given no world matrix, so the per-archer world
                         // transform is folded into the matrix passed as View.
                         Matrix view = Matrix.CreateRotationX(MathHelper.ToRadians(90)) * Matrix.CreateTranslation(actualPos[u]) * Matrix.CreateLookAt(cameraPos, cameraLookAt, Vector3.Up);
 

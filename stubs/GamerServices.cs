@@ -42,7 +42,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerPrivileges
     {
-        public bool AllowPurchaseContent { get; internal set; }
+        public bool AllowPurchaseContent { get; }
     }
 
     public abstract class Gamer
@@ -53,7 +53,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedInGamer : Gamer
     {
-        public PlayerIndex PlayerIndex { get; internal set; }
+        public PlayerIndex PlayerIndex { get; }
         public GamerPrivileges Privileges { get; } = new GamerPrivileges();
         public GamerPresence Presence { get; } = new GamerPresence();
     }

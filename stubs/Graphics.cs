@@ -7,7 +7,6 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         None,
         AlphaBlend,
-        Additive,
     }
 
     public enum SaveStateMode
@@ -32,13 +31,12 @@ namespace Microsoft.Xna.Framework.Graphics
             spriteBatch.Begin(sortMode, ToBlendState(blendMode));
         }
 
+        /// <summary>XNA 3.1's AlphaBlend blends straight alpha: MonoGame's NonPremultiplied.</summary>
         static BlendState ToBlendState(SpriteBlendMode blendMode)
         {
             if (blendMode == SpriteBlendMode.None)
                 return BlendState.Opaque;
-            if (blendMode == SpriteBlendMode.Additive)
-                return BlendState.Additive;
-            return BlendState.AlphaBlend;
+            return BlendState.NonPremultiplied;
         }
     }
 

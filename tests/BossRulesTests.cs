@@ -248,5 +248,35 @@ namespace JoustingGame.Tests
                 level.reset();
             });
         }
+
+        /// <summary>
+        /// Past Z 13500 the track shifts back by 3840; a ball in flight shifts with the knight and
+        /// still strikes him.
+        /// </summary>
+        [Fact]
+        public void FinalWizardsBallInFlightShiftsWithTheTrack()
+        {
+            Level7 level = game.Screens.level7;
+            Assert.True(level.loadContent(ref game.Screens.models));
+            game.Do(() =>
+            {
+                level.reset();
+                GameHarness.SetField(level, "sector", 7);
+                Action ride = () =>
+                {
+                    level.knightPos.X = 40;
+                    level.Update(Frame());
+                };
+                Until(() => GameHarness.Field<int>(level, "sector") == 9, ride, 500);
+                // The ball leaves the wizard's hand at frame 100, with the knight 10 short of the shift.
+                Until(() => level.attackCounter == 95, ride, 300);
+                level.knightPos.Z = 13485;
+                int health = level.health;
+                Until(() => level.attackCounter == 200, ride, 200);
+                Assert.True(level.knightPos.Z < 13500 - 3840 + 200);
+                Assert.Equal(health - 5, level.health);
+                level.reset();
+            });
+        }
     }
 }

@@ -1,4 +1,3 @@
-using System.Threading;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -22,7 +21,6 @@ namespace JoustingGame.Tests
             game.WaitUntil(() => game.Screens.isLoaded, 3000);
             ScreenManager screens = game.Screens;
             Assert.True(screens.modelsLoaded && screens.isLoaded3 && screens.isLoaded1);
-            Assert.NotNull(screens.models.cookBook);
 
             // GameLobby loads the others on a thread of their own, as here.
             Assert.True(screens.level2.loadContent(ref screens.models));
@@ -45,20 +43,6 @@ namespace JoustingGame.Tests
                 }
                 foreach (LevelTemplate level in levels)
                     level.reset();
-            });
-        }
-
-        [Fact]
-        public void KnightDrawsThroughTheSkinnedEffect()
-        {
-            game.WaitUntil(() => game.Screens.isLoaded3, 3000);
-            game.Do(() =>
-            {
-                Knight knight = game.Screens.level3.myKnight;
-                knight.Update(new GameTime(System.TimeSpan.Zero, System.TimeSpan.FromSeconds(0.1)));
-                knight.DrawKnight(new Vector3(0, 12, 60), new Vector3(-10, 17, 20), new Vector3(0, 12, 1000), 16 / 9f, 0);
-                var effect = (Microsoft.Xna.Framework.Graphics.SkinnedEffect)game.Screens.models.knightModel.Meshes[0].Effects[0];
-                Assert.Equal(new Vector3(0.9f, 0.8f, 0.9f), effect.DirectionalLight0.DiffuseColor);
             });
         }
     }

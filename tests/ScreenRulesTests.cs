@@ -75,8 +75,7 @@ namespace JoustingGame.Tests
         public void ScreenWithNoOffTimeLeavesAtOnce()
         {
             ScreenManager manager = new ScreenManager(game.Game);
-            GameplayScreen zero = new GameplayScreen();
-            LoadingScreen.Load(manager, false, null, zero);
+            LoadingScreen.Load(manager, false, null);
             GameScreen loading = manager.GetScreens().Single();
 
             loading.ExitScreen();
