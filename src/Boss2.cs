@@ -432,7 +432,6 @@ namespace JoustingGame
                     waggon2pos.X += 1.0f;
                     if (waggon2pos.X > 500) waggon2pos.X = 500;
 
-                    waggon2pos.Z += 0.6f;
                     leadCarPos.Z += 0.6f;
 
                 }
@@ -514,7 +513,7 @@ namespace JoustingGame
 
                 finishCounter++;
 
-                if (finishCounter < 120) state++;
+                if (finishCounter > 120) state++;
             }
 
             if (state == 6)

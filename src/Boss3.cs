@@ -262,11 +262,11 @@ namespace JoustingGame
                     float t = (arrowPos.Z - knightPos.Z) / (arrowDirection.Z);
 
                     Vector3 projectileMoment;
-                    projectileMoment.X = arrowPos.X + t * arrowDirection.X;
+                    projectileMoment.X = arrowPos.X - t * arrowDirection.X;
                     // The 5.5 lowers the aimed point, since the arrow is fired from the rider's
                     // own position. Radius 12 is a little more forgiving than the 10 used for
                     // lance hits.
-                    projectileMoment.Y = arrowPos.Y - 5.5f + t * arrowDirection.Y;
+                    projectileMoment.Y = arrowPos.Y - 5.5f - t * arrowDirection.Y;
                     projectileMoment.Z = knightPos.Z;
 
                     double diff = Math.Pow(projectileMoment.X - knightPos.X, 2) + Math.Pow(projectileMoment.Y - knightPos.Y, 2);
@@ -409,8 +409,8 @@ namespace JoustingGame
                     float t = (arrowPos.Z - knightPos.Z) / (arrowDirection.Z);
 
                     Vector3 projectileMoment;
-                    projectileMoment.X = arrowPos.X + t * arrowDirection.X;
-                    projectileMoment.Y = arrowPos.Y - 5.5f + t * arrowDirection.Y;
+                    projectileMoment.X = arrowPos.X - t * arrowDirection.X;
+                    projectileMoment.Y = arrowPos.Y - 5.5f - t * arrowDirection.Y;
                     projectileMoment.Z = knightPos.Z;
 
                     double diff = Math.Pow(projectileMoment.X - knightPos.X, 2) + Math.Pow(projectileMoment.Y - knightPos.Y, 2);
@@ -536,8 +536,8 @@ namespace JoustingGame
                     float t = (arrowPos.Z - knightPos.Z) / (arrowDirection.Z);
 
                     Vector3 projectileMoment;
-                    projectileMoment.X = arrowPos.X + t * arrowDirection.X;
-                    projectileMoment.Y = arrowPos.Y - 5.5f + t * arrowDirection.Y;
+                    projectileMoment.X = arrowPos.X - t * arrowDirection.X;
+                    projectileMoment.Y = arrowPos.Y - 5.5f - t * arrowDirection.Y;
                     projectileMoment.Z = knightPos.Z;
 
                     double diff = Math.Pow(projectileMoment.X - knightPos.X, 2) + Math.Pow(projectileMoment.Y - knightPos.Y, 2);

@@ -281,10 +281,10 @@ namespace JoustingGame
                             {
                                 float t = (ballPos.Z - knightPos.Z) / ballDirection.Z;
                                 Vector3 positionAtTargetZ = new Vector3();
-                                positionAtTargetZ.X = ballPos.X + t * ballDirection.X;
+                                positionAtTargetZ.X = ballPos.X - t * ballDirection.X;
                                 // The ball is tested 5.5 units lower here. A squared radius of 250
                                 // is about 15.8 units, and contact costs 5 health per update.
-                                positionAtTargetZ.Y = ballPos.Y -5.5f + t * ballDirection.Y;
+                                positionAtTargetZ.Y = ballPos.Y -5.5f - t * ballDirection.Y;
                                 positionAtTargetZ.Z = knightPos.Z;
                                 float length = (float)(Math.Pow((positionAtTargetZ.X - knightPos.X), 2) + Math.Pow((positionAtTargetZ.Y - knightPos.Y), 2));
                                 if (length < 250)

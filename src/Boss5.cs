@@ -237,10 +237,10 @@ namespace JoustingGame
                     float t1 = (arrowPos.Z - knightPos.Z) / arrowDirection.Z;
 
                     Vector3 intersectPoint = new Vector3();
-                    intersectPoint.X = arrowPos.X + t1 * arrowDirection.X;
+                    intersectPoint.X = arrowPos.X - t1 * arrowDirection.X;
                     // The 5.5 lowers the arrow's crossing point toward the knight's body before
                     // the squared test with 144, a radius of 12.
-                    intersectPoint.Y = arrowPos.Y - 5.5f + t1 * arrowDirection.Y;
+                    intersectPoint.Y = arrowPos.Y - 5.5f - t1 * arrowDirection.Y;
                     intersectPoint.Z = knightPos.Z;
                     
                     float dist = (float)(Math.Pow((intersectPoint.X - knightPos.X), 2) + Math.Pow((intersectPoint.Y - knightPos.Y), 2));
@@ -359,8 +359,8 @@ namespace JoustingGame
                     float t1 = (arrowPos.Z - knightPos.Z) / arrowDirection.Z;
 
                     Vector3 intersectPoint = new Vector3();
-                    intersectPoint.X = arrowPos.X + t1 * arrowDirection.X;
-                    intersectPoint.Y = arrowPos.Y - 5.5f + t1 * arrowDirection.Y;
+                    intersectPoint.X = arrowPos.X - t1 * arrowDirection.X;
+                    intersectPoint.Y = arrowPos.Y - 5.5f - t1 * arrowDirection.Y;
                     intersectPoint.Z = knightPos.Z;
 
                     float dist = (float)(Math.Pow((intersectPoint.X - knightPos.X), 2) + Math.Pow((intersectPoint.Y - knightPos.Y), 2));
@@ -467,8 +467,8 @@ namespace JoustingGame
                     float t1 = (arrowPos.Z - knightPos.Z) / arrowDirection.Z;
 
                     Vector3 intersectPoint = new Vector3();
-                    intersectPoint.X = arrowPos.X + t1 * arrowDirection.X;
-                    intersectPoint.Y = arrowPos.Y - 5.5f + t1 * arrowDirection.Y;
+                    intersectPoint.X = arrowPos.X - t1 * arrowDirection.X;
+                    intersectPoint.Y = arrowPos.Y - 5.5f - t1 * arrowDirection.Y;
                     intersectPoint.Z = knightPos.Z;
 
                     float dist = (float)(Math.Pow((intersectPoint.X - knightPos.X), 2) + Math.Pow((intersectPoint.Y - knightPos.Y), 2));

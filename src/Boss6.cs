@@ -112,8 +112,8 @@ namespace JoustingGame {
             playHit = false;
             roll = 0;
             state = 0;
-            // Starts at 3 so the first full cycle opens with a fire attack rather than a dive.
-            attackMode = 3;
+            // Starts at 2 so the first full cycle opens with a fire attack rather than a dive.
+            attackMode = 2;
             attackCounter = 0;
         }
 
@@ -345,8 +345,10 @@ namespace JoustingGame {
                 if (attackMode == 0 || attackMode == 4 )
                     animationPlayer.StartClip(clipIdle);
 
-                // Every new mode starts unhit, so each dive and fireball can land again.
+                // Every new mode starts unhit and with no fireball drawn, so each dive and fireball
+                // can land again.
                 isHit = false;
+                drawFire = false;
             }
 
             base.Update(gameTime);
@@ -444,7 +446,7 @@ namespace JoustingGame {
                             effect.World =
                                 transforms2[mesh.ParentBone.Index] *
                                 Matrix.CreateScale(scale)*
-                                Matrix.CreateRotationY(314f / random.Next(314)) *
+                                Matrix.CreateRotationY(314f / random.Next(1, 314)) *
                                 Matrix.CreateTranslation(realTrailStep);
 
                             effect.View = Matrix.CreateLookAt(cameraPos, cameraLookAt,

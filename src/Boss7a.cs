@@ -218,10 +218,10 @@ namespace JoustingGame {
                             if (knightPos.Z > ballPos.Z && knightPos.Z < ballPos.Z - ballDirection.Z) {
                                 float time = (ballPos.Z - knightPos.Z) / ballDirection.Z;
                                 Vector3 pointAtDepth = new Vector3();
-                                pointAtDepth.X = ballPos.X + time * ballDirection.X;
+                                pointAtDepth.X = ballPos.X - time * ballDirection.X;
                                 // The ball's height is tested 5.5 units lower than its drawn
                                 // position.
-                                pointAtDepth.Y = ballPos.Y - 5.5f + time * ballDirection.Y;
+                                pointAtDepth.Y = ballPos.Y - 5.5f - time * ballDirection.Y;
                                 pointAtDepth.Z = knightPos.Z;
                                 float distance = (float)(Math.Pow(pointAtDepth.X - knightPos.X, 2) + Math.Pow(pointAtDepth.Y - knightPos.Y, 2));
                                 // This is a squared distance, so the hit radius is about 15.8

@@ -143,6 +143,7 @@ namespace JoustingGame
                     pos[2].X = pos[0].X + 30; pos[2].Y = pos[0].Y - 1; pos[2].Z = pos[0].Z + 20;
                     pos[3].X = pos[0].X + 45; pos[3].Y = pos[0].Y - 1; pos[3].Z = pos[0].Z + 30;
                     pos[4].X = pos[0].X + 60; pos[4].Y = pos[0].Y - 2; pos[4].Z = pos[0].Z + 40;
+                    isSquad = true;
                 }
                 if (group == 2)
                 {
@@ -151,6 +152,7 @@ namespace JoustingGame
                     pos[2].X = pos[0].X + 30; pos[2].Y = pos[0].Y + 1; pos[2].Z = pos[0].Z + 20;
                     pos[3].X = pos[0].X + 45; pos[3].Y = pos[0].Y + 1; pos[3].Z = pos[0].Z + 30;
                     pos[4].X = pos[0].X + 60; pos[4].Y = pos[0].Y + 2; pos[4].Z = pos[0].Z + 40;
+                    isSquad = true;
                 }
                 if (group == 3)
                 {
@@ -429,16 +431,16 @@ namespace JoustingGame
                             // step back.
                             if ((knightPos.Z > arrowPos[i].Z) && (knightPos.Z < arrowPos[i].Z - arrowDirection[i].Z))
                             {
-                                // This gives a negative fraction because direction Z is negative.
-                                // Adding it to the current position walks X and Y back to where
-                                // the arrow crossed the knight's plane.
+                                // Both Zs are negative, so the fraction is positive. Taking it
+                                // from the current position walks X and Y back to where the
+                                // arrow crossed the knight's plane.
                                 float projPortion = (arrowPos[i].Z - knightPos.Z) / arrowDirection[i].Z;
                                 Vector3 sPos;
-                                sPos.X = arrowPos[i].X + (projPortion * arrowDirection[i].X);
+                                sPos.X = arrowPos[i].X - (projPortion * arrowDirection[i].X);
                                 // The 5.5 added to every archer's Y in set carries into the
                                 // arrow's start point, so it is taken off again before comparing
                                 // against the knight.
-                                sPos.Y = arrowPos[i].Y - 5.5f + (projPortion * arrowDirection[i].Y);
+                                sPos.Y = arrowPos[i].Y - 5.5f - (projPortion * arrowDirection[i].Y);
                                 sPos.Z = knightPos.Z;
 
                                 float sDist = (float)(System.Math.Pow(sPos.X - knightPos.X, 2) + System.Math.Pow(sPos.Y - knightPos.Y, 2));
@@ -459,9 +461,7 @@ namespace JoustingGame
                 //Check squad
                 if (isSquad)
                 {
-                    // The squad bonus is paid once, because isSquad is cleared right after. Level
-                    // 4 groups 1 and 2 never set isSquad themselves, so those groups keep whatever
-                    // value the previous set call left behind.
+                    // The squad bonus is paid once, because isSquad is cleared right after.
                     if ((bested[4]) && (bested[3]) && (bested[2]) && (bested[1]) && (bested[0]))
                     {
                         score += 5;

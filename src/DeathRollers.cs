@@ -119,12 +119,14 @@ namespace JoustingGame {
                 }
             }
 
-            // Clearing these lets a group placed again strike and be unseated anew.
+            // Clearing these lets a group placed again strike, be unseated and pay its squad bonus
+            // anew.
             bested[0] = false;
             bested[1] = false;
             hasStruck[0] = false;
             hasStruck[1] = false;
             on = true;
+            isSquad = true;
            
 
            

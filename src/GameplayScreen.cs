@@ -260,11 +260,6 @@ namespace JoustingGame
             // arguments but not selected.
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
 
-            // The fade runs only while the screen is moving in or out. At full alpha 255 the fade
-            // amount is 0.
-            if (TransitionPosition > 0)
-                ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
-
             // Sprite drawing on other screens leaves depth testing off, blending on and clamped
             // addressing, so the states 3D models need are restored each frame.
             ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
@@ -318,6 +313,11 @@ namespace JoustingGame
                 if (ScreenManager.isLoaded7)
                ScreenManager.level7.DrawLevel();
             }        
+
+            // The fade runs only while the screen is moving in or out. At full alpha 255 the fade
+            // amount is 0.
+            if (TransitionPosition > 0)
+                ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
        }
 
 

@@ -554,8 +554,8 @@ namespace JoustingGame
                             {
                                 float t = (arrowPos[i].Z - knightPos.Z) / arrowDirection[i].Z;
                                 Vector3 p = new Vector3();
-                                p.X = arrowPos[i].X + t * arrowDirection[i].X;
-                                p.Y = arrowPos[i].Y - 5.5f + t * arrowDirection[i].Y;
+                                p.X = arrowPos[i].X - t * arrowDirection[i].X;
+                                p.Y = arrowPos[i].Y - 5.5f - t * arrowDirection[i].Y;
                                 p.Z = knightPos.Z;
                                 float d = (float)(Math.Pow(p.X - knightPos.X, 2) + Math.Pow(p.Y - knightPos.Y, 2));
                                 if (d < 144)

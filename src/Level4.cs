@@ -219,6 +219,8 @@ namespace JoustingGame
             }
             if (sector == 3)
             {
+                // Group 4's last two trunks, at 3081 and 3141, lie past the sector's start.
+                checkTreeColision(4);
                 // Groups 2, 3 and 5 are only tested once Z passes 4040. The lowest of their trunks
                 // is group 3's first trunk, at 4048.
                 if (knightPos.Z > 4040f) {
@@ -493,6 +495,7 @@ namespace JoustingGame
             }
             if (sector == 3)
             {
+                drawPart(trees, treeGroupPosses[4], 0f);
                 drawPart(trees, treeGroupPosses[2], 0f);
                 drawPart(trees, treeGroupPosses[3], 0f);
                 drawPart(trees, treeGroupPosses[5], 0f);

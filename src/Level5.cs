@@ -244,6 +244,12 @@ namespace JoustingGame
                     // Only the two balls are fitted to the terrain, at 13.5 units above it.
                     deathRollers1.ballPos[0].Y = heightMapInfo.GetHeight(posOnLandscape(deathRollers1.ballPos[0])) + 13.5f;
                     deathRollers1.ballPos[1].Y = heightMapInfo.GetHeight(posOnLandscape(deathRollers1.ballPos[1])) + 13.5f;
+                    if (deathRollers1.playHit)
+                    {
+                        models.hit.Play();
+                        deathRollers1.playHit = false;
+                        myKnight.hit();
+                    }
                     bowmen1.Update(gameTime, knightPos, projectilePos, projectileDirection, ref health, ref score);
                     if (bowmen1.playHit)
                     {

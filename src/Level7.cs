@@ -715,13 +715,13 @@ namespace JoustingGame
 
                                 // dist is the fraction of this frame's step, counted back from
                                 // ballPos, at which the ball crosses the knight's Z plane. For
-                                // example, a ballPos.Z of 100, a knight Z of 98 and a
+                                // example, a ballPos.Z of 98, a knight Z of 100 and a
                                 // ballDirection.Z of -5 give dist = -2 / -5 = 0.4.
                                 dist = (ballPos.Z - knightPos.Z) / ballDirection.Z;
 
                                 intersect = new Vector3();
-                                intersect.X = ballPos.X + (dist * ballDirection.X);
-                                intersect.Y = ballPos.Y - 5.5f + (dist * ballDirection.Y);
+                                intersect.X = ballPos.X - (dist * ballDirection.X);
+                                intersect.Y = ballPos.Y - 5.5f - (dist * ballDirection.Y);
                                 intersect.Z = knightPos.Z;
 
                                 // hitDetect is a squared distance, so the limit of 250 below is a

@@ -529,14 +529,14 @@ namespace JoustingGame
         }
 
         /// <summary>
-        /// The landscape is drawn first. aspectRatio is refreshed here before the other draws use
-        /// it.
+        /// aspectRatio is refreshed here before the draws use it, and the landscape is drawn
+        /// first.
         /// </summary>
         protected void sharedDraw()
         {
-            drawLandscape();
-
             aspectRatio = (float)(Game.GraphicsDevice.Viewport.Width) / (float)(Game.GraphicsDevice.Viewport.Height);
+
+            drawLandscape();
 
             drawPart(skyDome, cameraPos, skyDomeRot);
 
@@ -735,7 +735,7 @@ namespace JoustingGame
 
                         basicEffect.World = lanceTransforms[mesh.ParentBone.Index] *
                         Matrix.CreateScale(partScale) *
-                        Matrix.CreateRotationY((314 / (float)random.Next(314))) *
+                        Matrix.CreateRotationY((314 / (float)random.Next(1, 314))) *
                         Matrix.CreateTranslation(trailpos);
 
                         basicEffect.View = Matrix.CreateLookAt(cameraPos, cameraLookAt, Vector3.Up);

@@ -212,8 +212,6 @@ namespace JoustingGame
             }
             else
             {
-                base.Draw(gameTime);
-
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
                 Rectangle fullscreen =
                     new Rectangle(0, 0, viewport.Width, viewport.Height);

@@ -604,14 +604,12 @@ namespace JoustingGame
                             if ((knightPos.Z > arrowPos[u].Z) && (knightPos.Z < arrowPos[u].Z - arrowDirection[u].Z))
                             {
 
-                                // NOTE ALSO:  this should be in the opposoite direction.
-
                                 lineOfSightLength = (arrowPos[u].Z - knightPos.Z) / arrowDirection[u].Z;
 
-                                lineOfSight.X = arrowPos[u].X + lineOfSightLength * arrowDirection[u].X;
+                                lineOfSight.X = arrowPos[u].X - lineOfSightLength * arrowDirection[u].X;
                                 // The hit point is lowered 5.5 units before it is compared with
                                 // the knight's position.
-                                lineOfSight.Y = arrowPos[u].Y - 5.5f + lineOfSightLength * arrowDirection[u].Y;
+                                lineOfSight.Y = arrowPos[u].Y - 5.5f - lineOfSightLength * arrowDirection[u].Y;
                                 lineOfSight.Z = knightPos.Z;
 
                                 

@@ -159,6 +159,7 @@ namespace JoustingGame.Tests
                 // A fireball is sent at the knight's X: one he stays in strikes him, one he
                 // leaves by 40 misses.
                 Until(() => mode() == 5 && counter() == 101, update, 1000);
+                boss.playHit = false;
                 Until(() => boss.playHit, update, 140);
                 boss.playHit = false;
                 Until(() => mode() == 6 && counter() == 101, update, 400);
@@ -251,7 +252,7 @@ namespace JoustingGame.Tests
 
         /// <summary>
         /// Past Z 13500 the track shifts back by 3840; a ball in flight shifts with the knight and
-        /// still strikes him.
+        /// still strikes him. A ball is judged where it crosses his plane.
         /// </summary>
         [Fact]
         public void FinalWizardsBallInFlightShiftsWithTheTrack()
@@ -274,6 +275,16 @@ namespace JoustingGame.Tests
                 int health = level.health;
                 Until(() => level.attackCounter == 200, ride, 200);
                 Assert.True(level.knightPos.Z < 13500 - 3840 + 200);
+                Assert.Equal(health - 5, level.health);
+
+                // A ball that crosses his plane halfway through a sideways step of 4 is judged
+                // where it crossed, 14 to his side: a hit.
+                Until(() => level.attackCounter == 230, ride, 100);
+                Vector3 knight = level.knightPos + new Vector3(0, 0, GameHarness.Field<float>(level, "runSpeed"));
+                GameHarness.SetField(level, "ballDirection", new Vector3(4, 0, -3));
+                GameHarness.SetField(level, "ballPos", knight + new Vector3(16 - 4, 5.5f, -1.5f + 3));
+                health = level.health;
+                ride();
                 Assert.Equal(health - 5, level.health);
                 level.reset();
             });

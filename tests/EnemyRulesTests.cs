@@ -54,7 +54,7 @@ namespace JoustingGame.Tests
         }
     
         [Fact]
-        public void DeathRollersStrikeTheKnightOnceAndTheirRidersFallToTheLance()
+        public void DeathRollersStrikeTheKnightOnceAndTheirRidersFallToTheLanceWithASquadBonus()
         {
             game.Do(() =>
             {
@@ -85,6 +85,10 @@ namespace JoustingGame.Tests
                 rollers.Update(Frame(), knight, rider + new Vector3(4, 4, 1), still, ref health, ref score);
                 Assert.True(rollers.bested[1]);
                 Assert.Equal(2, score);
+                // Unseating the first rider as well pays two more and five for the squad.
+                rollers.Update(Frame(), knight, rollers.ballPos[0] + new Vector3(4, 19, 1), still, ref health, ref score);
+                Assert.True(rollers.bested[0]);
+                Assert.Equal(9, score);
             });
         }
     
@@ -266,8 +270,10 @@ namespace JoustingGame.Tests
                 foreach (string group in new[] { "bowmen1", "swordsmen1", "swordsmen2" })
                     GameHarness.Field<dynamic>(level5, group).set(5, 1);
                 // Sector 4 checks tree group 7, whose first trunk stands at X -3, Z 5173 and hits
-                // under 7.75 across; sector 5 checks the wall at Z 9568 from X 18 to 106.
+                // under 7.75 across; sector 3 group 4's third trunk, at X -46, Z 3081; sector 5
+                // checks the wall at Z 9568 from X 18 to 106.
                 RideThrough(level4, 4, 5173, -3 + 7, -3 + 8);
+                RideThrough(level4, 3, 3081, -46 + 7, -46 + 8);
                 RideThrough(level5, 5, 9568, 19, 17);
             });
         }
