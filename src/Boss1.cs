@@ -245,16 +245,16 @@ namespace JoustingGame
                         {
                                 
                             // Calculate the point the projectile will be at the target's z position.
-                            float shots = (projectilePos.Z - shipPropPos.Z) / projectileDirection.Z;
+                            float t = (projectilePos.Z - shipPropPos.Z) / projectileDirection.Z;
                             Vector3 hitPoint = new Vector3();
-                            hitPoint.X = projectilePos.X - shots * projectileDirection.X;
-                            hitPoint.Y = projectilePos.Y - shots * projectileDirection.Y;
+                            hitPoint.X = projectilePos.X - t * projectileDirection.X;
+                            hitPoint.Y = projectilePos.Y - t * projectileDirection.Y;
                             hitPoint.Z = shipPropPos.Z;
                             // Squared distance in the X/Y plane, compared without a square root,
                             // so the 50 threshold means a hit radius of about 7.07 units around
                             // the target's centre.
-                            float distToKeys = (float)(Math.Pow(hitPoint.X - shipPropPos.X, 2) + Math.Pow(hitPoint.Y - shipPropPos.Y, 2));
-                            if (distToKeys < 50f)
+                            float distance = (float)(Math.Pow(hitPoint.X - shipPropPos.X, 2) + Math.Pow(hitPoint.Y - shipPropPos.Y, 2));
+                            if (distance < 50f)
                             {
                                 leftProp = false;
                                 shieldHit.Play();
@@ -270,13 +270,13 @@ namespace JoustingGame
                         {
                                 
                             // Calculate the point the projectile will be at the target's z position.
-                            float shots = (projectilePos.Z - shipPropPos.Z) / projectileDirection.Z;
+                            float t = (projectilePos.Z - shipPropPos.Z) / projectileDirection.Z;
                             Vector3 hitPoint = new Vector3();
-                            hitPoint.X = projectilePos.X - shots * projectileDirection.X;
-                            hitPoint.Y = projectilePos.Y - shots * projectileDirection.Y;
+                            hitPoint.X = projectilePos.X - t * projectileDirection.X;
+                            hitPoint.Y = projectilePos.Y - t * projectileDirection.Y;
                             hitPoint.Z = shipPropPos.Z;
-                            float distToKeys = (float)(Math.Pow(hitPoint.X - shipPropPos.X, 2) + Math.Pow(hitPoint.Y - shipPropPos.Y, 2));
-                            if (distToKeys < 50f)
+                            float distance = (float)(Math.Pow(hitPoint.X - shipPropPos.X, 2) + Math.Pow(hitPoint.Y - shipPropPos.Y, 2));
+                            if (distance < 50f)
                             {
                                 rightProp = false;
                                 shieldHit.Play();
@@ -291,18 +291,18 @@ namespace JoustingGame
                 {
                     if (leftPeddler)
                     {
-                        Vector3 shipPropPos = shipPos - leftPeddlerPos;
-                        if (shipPropPos.Z < projectilePos.Z && shipPropPos.Z > projectilePos.Z-projectileDirection.Z)
+                        Vector3 shipPeddlerPos = shipPos - leftPeddlerPos;
+                        if (shipPeddlerPos.Z < projectilePos.Z && shipPeddlerPos.Z > projectilePos.Z-projectileDirection.Z)
                         {
                                 
                             // Calculate the point the projectile will be at the target's z position.
-                            float shots = (projectilePos.Z - shipPropPos.Z) / projectileDirection.Z;
+                            float t = (projectilePos.Z - shipPeddlerPos.Z) / projectileDirection.Z;
                             Vector3 hitPoint = new Vector3();
-                            hitPoint.X = projectilePos.X - shots * projectileDirection.X;
-                            hitPoint.Y = projectilePos.Y - shots * projectileDirection.Y;
-                            hitPoint.Z = shipPropPos.Z;
-                            float distToKeys = (float)(Math.Pow(hitPoint.X - shipPropPos.X, 2) + Math.Pow(hitPoint.Y - shipPropPos.Y, 2));
-                            if (distToKeys < 50f)
+                            hitPoint.X = projectilePos.X - t * projectileDirection.X;
+                            hitPoint.Y = projectilePos.Y - t * projectileDirection.Y;
+                            hitPoint.Z = shipPeddlerPos.Z;
+                            float distance = (float)(Math.Pow(hitPoint.X - shipPeddlerPos.X, 2) + Math.Pow(hitPoint.Y - shipPeddlerPos.Y, 2));
+                            if (distance < 50f)
                             {
                                 leftPeddler = false;
                                 shieldHit.Play();
@@ -313,18 +313,18 @@ namespace JoustingGame
                     }
                     if (rightPeddler)
                     {
-                        Vector3 shipPropPos = shipPos - rightPeddlerPos;
-                        if (shipPropPos.Z < projectilePos.Z && shipPropPos.Z > projectilePos.Z-projectileDirection.Z)
+                        Vector3 shipPeddlerPos = shipPos - rightPeddlerPos;
+                        if (shipPeddlerPos.Z < projectilePos.Z && shipPeddlerPos.Z > projectilePos.Z-projectileDirection.Z)
                         {
                                 
                             // Calculate the point the projectile will be at the target's z position.
-                            float shots = (projectilePos.Z - shipPropPos.Z) / projectileDirection.Z;
+                            float t = (projectilePos.Z - shipPeddlerPos.Z) / projectileDirection.Z;
                             Vector3 hitPoint = new Vector3();
-                            hitPoint.X = projectilePos.X - shots * projectileDirection.X;
-                            hitPoint.Y = projectilePos.Y - shots * projectileDirection.Y;
-                            hitPoint.Z = shipPropPos.Z;
-                            float distToKeys = (float)(Math.Pow(hitPoint.X - shipPropPos.X, 2) + Math.Pow(hitPoint.Y - shipPropPos.Y, 2));
-                            if (distToKeys < 50f)
+                            hitPoint.X = projectilePos.X - t * projectileDirection.X;
+                            hitPoint.Y = projectilePos.Y - t * projectileDirection.Y;
+                            hitPoint.Z = shipPeddlerPos.Z;
+                            float distance = (float)(Math.Pow(hitPoint.X - shipPeddlerPos.X, 2) + Math.Pow(hitPoint.Y - shipPeddlerPos.Y, 2));
+                            if (distance < 50f)
                             {
                                 rightPeddler = false;
                                 shieldHit.Play();

@@ -18,7 +18,7 @@ namespace JoustingGame
     /// </summary>
     public class Boss2 : Microsoft.Xna.Framework.GameComponent
     {
-        public Vector3 activeBosPos;
+        public Vector3 activeBossPos;
         public Vector3 waggon1pos;
         public Vector3 waggon2pos;
         public Vector3 leadCarPos;
@@ -149,17 +149,17 @@ namespace JoustingGame
         {
             if (state == 0)
             {
-                // Positions are rebuilt from activeBosPos on the first frame after reset. Only X
+                // Positions are rebuilt from activeBossPos on the first frame after reset. Only X
                 // and Z are set, so Y keeps whatever value it had. The wagons are spaced 200 apart
                 // in Z, with the rider's vehicle in front.
                 waggon1pos.X = 0;
-                waggon1pos.Z = activeBosPos.Z + 600;
+                waggon1pos.Z = activeBossPos.Z + 600;
 
                 waggon2pos.X =  0;
-                waggon2pos.Z = activeBosPos.Z + 800;
+                waggon2pos.Z = activeBossPos.Z + 800;
 
                 leadCarPos.X = 0;
-                leadCarPos.Z = activeBosPos.Z + 1000;
+                leadCarPos.Z = activeBossPos.Z + 1000;
 
                 shieldPosL1.X = waggon1pos.X + 8;
                 shieldPosL1.Y = waggon1pos.Y + 22;
@@ -209,10 +209,10 @@ namespace JoustingGame
                     moveCounter = 150;
                 }
 
-                // The wagons move forward more slowly while wagon 1 is ahead of activeBosPos, and
+                // The wagons move forward more slowly while wagon 1 is ahead of activeBossPos, and
                 // catch up at 1.0 per frame once behind it. All three vehicles move together so
                 // their spacing is kept.
-                if (waggon1pos.Z > activeBosPos.Z)
+                if (waggon1pos.Z > activeBossPos.Z)
                 {
                     waggon1pos.Z += 0.6f;
                     waggon2pos.Z += 0.6f;
@@ -266,8 +266,8 @@ namespace JoustingGame
 
                         // This is the squared distance in the shield plane, with no square root.
                         // Against 50 it gives a hit radius of about 7.07 units.
-                        float distance = (float)(Math.Pow((double)(boltProject.X - shieldPosL1.X), 2) +
-                                Math.Pow((double)(boltProject.Y - shieldPosL1.Y), 2));
+                        float distance = (float)(Math.Pow(boltProject.X - shieldPosL1.X, 2) +
+                                Math.Pow(boltProject.Y - shieldPosL1.Y, 2));
 
                         // The flag stops the same shield from scoring again. It also hides the
                         // shield in draw.
@@ -292,8 +292,8 @@ namespace JoustingGame
                         boltProject.Y = projectilePos.Y - t * projectileDirection.Y;
                         boltProject.Z = shieldPosR1.Z;
 
-                        float distance = (float)(Math.Pow((double)(boltProject.X - shieldPosR1.X), 2) +
-                                Math.Pow((double)(boltProject.Y - shieldPosR1.Y), 2));
+                        float distance = (float)(Math.Pow(boltProject.X - shieldPosR1.X, 2) +
+                                Math.Pow(boltProject.Y - shieldPosR1.Y, 2));
 
                         if (distance < 50.0f)
                         {
@@ -330,7 +330,7 @@ namespace JoustingGame
                     moveCounter = 150;
                 }
 
-                if (waggon2pos.Z > activeBosPos.Z)
+                if (waggon2pos.Z > activeBossPos.Z)
                 {
                     // The cleared wagon 1 drifts aside and falls behind. Its X is capped at 500 so
                     // it does not keep going without limit.
@@ -371,8 +371,8 @@ namespace JoustingGame
                         boltProject.Y = projectilePos.Y - t * projectileDirection.Y;
                         boltProject.Z = shieldPosL2.Z;
 
-                        float distance = (float)(Math.Pow((double)(boltProject.X - shieldPosL2.X), 2) +
-                                Math.Pow((double)(boltProject.Y - shieldPosL2.Y), 2));
+                        float distance = (float)(Math.Pow(boltProject.X - shieldPosL2.X, 2) +
+                                Math.Pow(boltProject.Y - shieldPosL2.Y, 2));
 
                         if (distance < 50.0f)
                         {
@@ -395,8 +395,8 @@ namespace JoustingGame
                         boltProject.Y = projectilePos.Y - t * projectileDirection.Y;
                         boltProject.Z = shieldPosR2.Z;
 
-                        float distance = (float)(Math.Pow((double)(boltProject.X - shieldPosR2.X), 2) +
-                                Math.Pow((double)(boltProject.Y - shieldPosR2.Y), 2));
+                        float distance = (float)(Math.Pow(boltProject.X - shieldPosR2.X, 2) +
+                                Math.Pow(boltProject.Y - shieldPosR2.Y, 2));
 
                         if (distance < 50.0f)
                         {
@@ -424,7 +424,7 @@ namespace JoustingGame
                     moveCounter = 150;
                 }
 
-                if (leadCarPos.Z > activeBosPos.Z)
+                if (leadCarPos.Z > activeBossPos.Z)
                 {
                     // The cleared wagon 2 moves aside and is capped at X 500, the same as wagon 1
                     // in the phase before.
@@ -461,8 +461,8 @@ namespace JoustingGame
                     boltProject.Y = projectilePos.Y - t * projectileDirection.Y;
                     boltProject.Z = numberTwoPos.Z;
                     
-                    float distance = (float)(Math.Pow((double)(boltProject.X - numberTwoPos.X), 2) +
-                            Math.Pow((double)(boltProject.Y - numberTwoPos.Y), 2));
+                    float distance = (float)(Math.Pow(boltProject.X - numberTwoPos.X, 2) +
+                            Math.Pow(boltProject.Y - numberTwoPos.Y, 2));
 
                     // 100 is a squared distance, so the hit radius is 10 units. That is wider than
                     // the shields' radius of about 7.07.
@@ -505,7 +505,7 @@ namespace JoustingGame
             {
                 // In the end states everything is parked at fixed Z values from 1100 to 1300,
                 // spaced 50 apart.
-                activeBosPos.Z = 1300;
+                activeBossPos.Z = 1300;
                 numberTwoPos.Z = 1250;
                 leadCarPos.Z = 1200;
                 waggon2pos.Z = 1150;
@@ -518,7 +518,7 @@ namespace JoustingGame
 
             if (state == 6)
             {
-                activeBosPos.Z = 1300;
+                activeBossPos.Z = 1300;
                 numberTwoPos.Z = 1250;
                 leadCarPos.Z = 1200;
                 waggon2pos.Z = 1150;

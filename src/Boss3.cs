@@ -12,7 +12,7 @@ namespace JoustingGame
     public class Boss3 : Microsoft.Xna.Framework.GameComponent
     {
 
-        public Vector3 activeBosPos;
+        public Vector3 activeBossPos;
         public Vector3 chariotPos;
         public Vector3 numberTwoPos;
         private Vector3 horsePos1;
@@ -21,7 +21,7 @@ namespace JoustingGame
 
         int initialOffSetMult = 240;
         private Vector3 offset = new Vector3(0, 0, 4);
-        private Vector3 sweve = new Vector3(0.5f, 0, 0);
+        private Vector3 swerve = new Vector3(0.5f, 0, 0);
 
         int offsetMult;
         int swerveMult;
@@ -143,7 +143,7 @@ namespace JoustingGame
             {
 
                 // The chariot starts at 240 times (1.5, 0, 0.25), which is (360, 0, 60) from
-                // activeBosPos, and closes in by one step per update. It reaches state 2 after 241
+                // activeBossPos, and closes in by one step per update. It reaches state 2 after 241
                 // updates, with the multiplier at -1.
                 initialOffSetMult--;
                 if (initialOffSetMult < 0)
@@ -152,7 +152,7 @@ namespace JoustingGame
                 //adjust positions
                 numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2f);
 
-                chariotPos = activeBosPos + initialOffSetMult * initialOffset;
+                chariotPos = activeBossPos + initialOffSetMult * initialOffset;
             }
 
             if (state == 2)
@@ -163,8 +163,8 @@ namespace JoustingGame
                 numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2f);
 
                 // initialOffSetMult is no longer changed here, so in phase 1 the chariot stays
-                // fixed at its last intro offset from activeBosPos.
-                chariotPos = activeBosPos + initialOffSetMult * initialOffset;
+                // fixed at its last intro offset from activeBossPos.
+                chariotPos = activeBossPos + initialOffSetMult * initialOffset;
 
 
                 shieldDownCounter++;
@@ -284,7 +284,7 @@ namespace JoustingGame
 
 
             // Between phases the chariot pulls back by one offset step per update. It stops at 60
-            // steps, which is (0, 0, 240) from activeBosPos. The swerve is reset so the next phase
+            // steps, which is (0, 0, 240) from activeBossPos. The swerve is reset so the next phase
             // starts centred.
             if (state == 3 || state == 4 || state == 6 || state == 7)
             {
@@ -293,7 +293,7 @@ namespace JoustingGame
                 //adjust positions
                 numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2f);
 
-                chariotPos = activeBosPos + offsetMult * offset;
+                chariotPos = activeBossPos + offsetMult * offset;
 
                 offsetMult++;
                 if (offsetMult > 60)
@@ -325,9 +325,9 @@ namespace JoustingGame
                 //adjust positions
                 numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2f);
 
-                chariotPos = activeBosPos + offsetMult * offset + swerveMult * sweve;
+                chariotPos = activeBossPos + offsetMult * offset + swerveMult * swerve;
 
-                // In phase 2 the chariot comes back toward activeBosPos at one offset step per
+                // In phase 2 the chariot comes back toward activeBossPos at one offset step per
                 // update and stops there.
                 offsetMult--;
                 if (offsetMult < 0)
@@ -450,7 +450,7 @@ namespace JoustingGame
 
                 // Phase 3 doubles the swerve, so the chariot moves about 61 units either side in
                 // X.
-                chariotPos = activeBosPos + offsetMult * offset + swerveMult * sweve * 2;
+                chariotPos = activeBossPos + offsetMult * offset + swerveMult * swerve * 2;
 
                 offsetMult--;
                 if (offsetMult < 0)
@@ -562,7 +562,7 @@ namespace JoustingGame
                 numberTwoPos.Z +=0.5f;
                 numberTwoPos.X += 0.5f;
                 roll += 0.1f;
-                chariotPos = activeBosPos + offsetMult * offset;
+                chariotPos = activeBossPos + offsetMult * offset;
 
                 offsetMult++;
                 if (offsetMult > 60)

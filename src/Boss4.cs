@@ -30,7 +30,7 @@ namespace JoustingGame
         public int attackMode;
         public int attackCounter;
         private Vector3 spikeOffset;
-        public Vector3 activeBosPos;
+        public Vector3 activeBossPos;
         private Vector3 drawOffset;
         public Vector3 wizzardPos;
         public Vector3 wizzardBasePos;
@@ -131,12 +131,12 @@ namespace JoustingGame
             }
             if (state == 1)
             {
-                wizzardPos.X = activeBosPos.X;
-                wizzardPos.Y = activeBosPos.Y + 30;
-                wizzardPos.Z = activeBosPos.Z;
-                wizzardBasePos.X = activeBosPos.X;
-                wizzardBasePos.Y = activeBosPos.Y + 30;
-                wizzardBasePos.Z = activeBosPos.Z;
+                wizzardPos.X = activeBossPos.X;
+                wizzardPos.Y = activeBossPos.Y + 30;
+                wizzardPos.Z = activeBossPos.Z;
+                wizzardBasePos.X = activeBossPos.X;
+                wizzardBasePos.Y = activeBossPos.Y + 30;
+                wizzardBasePos.Z = activeBossPos.Z;
                 attackCounter++;
                 alpha += 0.002f;
                 scale += 0.032f;
@@ -190,7 +190,7 @@ namespace JoustingGame
                     {
                         for (int i = 0; i < 5; ++i)
                         {
-                            spikePoses[i].Z = activeBosPos.Z + 50;
+                            spikePoses[i].Z = activeBossPos.Z + 50;
                             spikeOffset.Y = -180;
                         }
                     }
@@ -317,9 +317,9 @@ namespace JoustingGame
                 // Adding (base - current) cancels the current height, so Y is set outright to base
                 // + 30 plus moveUpDown each update instead of accumulating.
                 wizzardPos.Y += (wizzardBasePos.Y - wizzardPos.Y) + 30 + moveUpDown;
-                wizzardPos.Z = activeBosPos.Z;
+                wizzardPos.Z = activeBossPos.Z;
                 wizzardBasePos.X = wizzardPos.X;
-                wizzardBasePos.Z = activeBosPos.Z;
+                wizzardBasePos.Z = activeBossPos.Z;
             
             }
 

@@ -17,7 +17,7 @@ namespace JoustingGame
     public class Boss5 : Microsoft.Xna.Framework.GameComponent
     {
         public int state;
-        public Vector3 activeBosPos, chariotPos, numberTwoPos, actualPos;
+        public Vector3 activeBossPos, chariotPos, numberTwoPos, actualPos;
         Random random;
 
         Model chariot, horse, numberTwo, arrow;
@@ -35,7 +35,7 @@ namespace JoustingGame
         /// </summary>
         int initialOffSetMult = 240;
         Vector3 offset = new Vector3(0, 0, 4);
-        Vector3 sweve = new Vector3(.5f, 0, 0); int offsetMult;
+        Vector3 swerve = new Vector3(.5f, 0, 0); int offsetMult;
         int swerveMult;
         bool swerveDirection = false;
         public Vector3 arrowPos, arrowDirection;
@@ -142,17 +142,17 @@ namespace JoustingGame
 
                 // Each position is built from the previous update's chariotPos, so the rider
                 // trails the chariot by one update.
-                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2); ;
+                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2);
                 actualPos = numberTwoPos + new Vector3(0, 17 + height, 0);
-                chariotPos = activeBosPos + (initialOffSetMult * initialOffset);
+                chariotPos = activeBossPos + (initialOffSetMult * initialOffset);
             }
 
             if (state == 2)
             {
-                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2); ;
+                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2);
                 actualPos = numberTwoPos + new Vector3(0, 17 + height, 0);
 
-                chariotPos = activeBosPos + (initialOffSetMult * initialOffset);
+                chariotPos = activeBossPos + (initialOffSetMult * initialOffset);
                 
 
                 // The shield cycle counts updates: down after 240 with the shield up, then back up
@@ -257,9 +257,9 @@ namespace JoustingGame
             //flight one
             if(state == 3 || state == 4 || state == 6 || state == 7)
             {
-                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2); ;
+                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2);
                 actualPos = numberTwoPos + new Vector3(0, 17 + height, 0);
-                chariotPos = activeBosPos + (offsetMult * offset);
+                chariotPos = activeBossPos + (offsetMult * offset);
 
                 // Flight phases move the chariot up to 60 offsets, 240 units along Z, then hold.
                 offsetMult++;
@@ -272,7 +272,7 @@ namespace JoustingGame
             //flight two
             if(state == 5 )
             {
-                //sweves to a different part of the screen
+                //swerves to a different part of the screen
                 if (swerveDirection)
                 {
                     swerveMult++;
@@ -286,9 +286,9 @@ namespace JoustingGame
                         swerveDirection = !swerveDirection;
                 }
 
-                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2); ;
+                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2);
                 actualPos = numberTwoPos + new Vector3(0, 17 + height, 0);
-                chariotPos = activeBosPos + (offsetMult * offset) + (swerveMult * sweve);
+                chariotPos = activeBossPos + (offsetMult * offset) + (swerveMult * swerve);
 
                 offsetMult--;
                 if (offsetMult < 0)
@@ -374,7 +374,7 @@ namespace JoustingGame
             //flight three
             if (state == 8)
             {
-                //sweves to a different part of the screen
+                //swerves to a different part of the screen
                 if (swerveDirection)
                 {
                     swerveMult++;
@@ -388,10 +388,10 @@ namespace JoustingGame
                         swerveDirection = !swerveDirection;
                 }
 
-                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2); ;
+                numberTwoPos = chariotPos + new Vector3(0, 8.5f, 2);
                 actualPos = numberTwoPos + new Vector3(0, 17 + height, 0);
                 // The last phase doubles the swerve width to about 60 units either side.
-                chariotPos = activeBosPos + (offsetMult * offset) + (swerveMult * sweve * 2);
+                chariotPos = activeBossPos + (offsetMult * offset) + (swerveMult * swerve * 2);
 
                 offsetMult--;
                 if (offsetMult < 0)
@@ -489,7 +489,7 @@ namespace JoustingGame
                 numberTwoPos.X += 0.5f;
                 actualPos = numberTwoPos + new Vector3(0, 17 + height, 0);
                 roll += 0.1f;
-                chariotPos = activeBosPos + (offsetMult * offset);
+                chariotPos = activeBossPos + (offsetMult * offset);
                 offsetMult++;
                 if (offsetMult > 60)
                     offsetMult = 60;

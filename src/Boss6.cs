@@ -32,7 +32,7 @@ namespace JoustingGame {
         public Vector3 bossPos;
 
         // position the dragon is actually drawn at.
-        public Vector3 actualBosPos;
+        public Vector3 actualBossPos;
 
         // target the dragon dives at.
         public Vector3 bossTargetPos;
@@ -170,11 +170,11 @@ namespace JoustingGame {
                 bossPos.X=bossBasePos.X;
                 bossPos.Y = bossBasePos.Y + 50;
                 bossPos.Z = bossBasePos.Z;
-                actualBosPos = bossPos;
+                actualBossPos = bossPos;
                 if (attackCounter < 200) {
                     // At attackCounter 100 the dragon sits half the offset away from its hover
                     // point, at 0 it is a full offset away.
-                    actualBosPos-=initialOffset*((200-attackCounter)/200f);
+                    actualBossPos-=initialOffset*((200-attackCounter)/200f);
                 }
 
                 // Emerging ends at 201, not 200, and the counter keeps running, so the first
@@ -190,7 +190,7 @@ namespace JoustingGame {
                     bossPos.X = bossBasePos.X;
                     bossPos.Y = bossBasePos.Y + 50;
                     bossPos.Z = bossBasePos.Z;
-                    actualBosPos=bossPos;
+                    actualBossPos=bossPos;
                 }
 
                 // this is the diving attack.
@@ -199,7 +199,7 @@ namespace JoustingGame {
                         bossPos.X = bossBasePos.X;
                         bossPos.Y = bossBasePos.Y + 50;
                         bossPos.Z = bossBasePos.Z;
-                        actualBosPos = bossPos;
+                        actualBossPos = bossPos;
 
                         // approaches the knight. 
                         bossTargetPos.X = knightPos.X;
@@ -211,18 +211,18 @@ namespace JoustingGame {
                         // beyond the hover point and at counter 90 it reaches the knight.
                         Vector3 markerVector = (bossPos - bossTargetPos);
                         if (attackCounter<30){
-                            actualBosPos+=markerVector*attackCounter/60f;}
+                            actualBossPos+=markerVector*attackCounter/60f;}
                         else{
-                            actualBosPos+= markerVector/2;
-                            actualBosPos-=markerVector * (attackCounter-30)/60f;}
+                            actualBossPos+= markerVector/2;
+                            actualBossPos-=markerVector * (attackCounter-30)/60f;}
 
                         // attack succesfully performed!!!
-                        if (attackCounter > 30 && projectilePos.Z < actualBosPos.Z && projectilePos.Z+10 > actualBosPos.Z) {
-                            int calc =(int)(Math.Pow(projectilePos.X - actualBosPos.X, 2) + 
-                                Math.Pow(projectilePos.Y-actualBosPos.Y,2));
+                        if (attackCounter > 30 && projectilePos.Z < actualBossPos.Z && projectilePos.Z+10 > actualBossPos.Z) {
+                            int distSquared =(int)(Math.Pow(projectilePos.X - actualBossPos.X, 2) + 
+                                Math.Pow(projectilePos.Y-actualBossPos.Y,2));
                             // Squared distance in X and Y, so a lance hit needs to land within
                             // about 14 units of the dragon centre.
-                            if (calc < 200) {
+                            if (distSquared < 200) {
                                 hitSound.Play();
                                 isHit = true;
                                 // Each dive can cost 20 health at most, since isHit stops further
@@ -240,8 +240,8 @@ namespace JoustingGame {
                     // fly off.
                     else {
                         // Once hit or passed, the dragon drifts up and away until the mode ends.
-                        actualBosPos.Y += 0.6f;
-                        actualBosPos.Z -= 1;
+                        actualBossPos.Y += 0.6f;
+                        actualBossPos.Z -= 1;
                     }
                 }
 
@@ -249,14 +249,14 @@ namespace JoustingGame {
                     bossPos.X = bossBasePos.X;
                     bossPos.Y = bossBasePos.Y + 50;
                     bossPos.Z = bossBasePos.Z;
-                    actualBosPos = bossPos;
+                    actualBossPos = bossPos;
                     if (attackCounter<200){
-                        actualBosPos -= returnOffset*(200-attackCounter)/200f;
+                        actualBossPos -= returnOffset*(200-attackCounter)/200f;
                     }
                 }
 
                 if (attackMode == 3 || attackMode == 5 || attackMode == 6){
-                    actualBosPos = bossPos;
+                    actualBossPos = bossPos;
                     if (attackCounter == 90)
                         fire.Play();
 
@@ -277,10 +277,10 @@ namespace JoustingGame {
                         // isHit keeps one fireball from hitting more than once inside the 20-unit
                         // Z window.
                         if (!isHit && fireBallPos.Z > knightPos.Z - 10 && fireBallPos.Z < knightPos.Z + 10) {
-                            int calc = (int)(Math.Pow(fireBallPos.X - knightPos.X, 2) +
+                            int distSquared = (int)(Math.Pow(fireBallPos.X - knightPos.X, 2) +
                                 Math.Pow(fireBallPos.Y - knightPos.Y, 2));
                             // Squared distance below 250, about 15.8 units in X and Y.
-                            if (calc < 250) {
+                            if (distSquared < 250) {
                                 hitSound.Play();
                                 isHit = true;
                                 playHit = true;
@@ -297,9 +297,9 @@ namespace JoustingGame {
                 roll += 0.1f;
                 // From counter 0 to 200 the dragon slides 800 units in X and 200 down from above
                 // the base while rolling.
-                actualBosPos.X = bossBasePos.X+400-attackCounter*4;
-                actualBosPos.Y = bossBasePos.Y+250-attackCounter;
-                actualBosPos.Z = bossBasePos.Z;
+                actualBossPos.X = bossBasePos.X+400-attackCounter*4;
+                actualBossPos.Y = bossBasePos.Y+250-attackCounter;
+                actualBossPos.Z = bossBasePos.Z;
                 if (attackCounter > 200){
                     victory.Play();
                     state++;
@@ -366,7 +366,7 @@ namespace JoustingGame {
                 Matrix.CreateRotationX(-(float)Math.PI / 2+roll)*
                 Matrix.CreateRotationY((float)Math.PI) * 
                 Matrix.CreateTranslation(new Vector3(0, -6, 18)) *
-                Matrix.CreateTranslation(actualBosPos)*
+                Matrix.CreateTranslation(actualBossPos)*
                 Matrix.CreateLookAt(cameraPos, cameraLookAt,
                     Vector3.Up);
 
@@ -384,23 +384,23 @@ namespace JoustingGame {
             }
 
             if (drawFire){
-                Vector3 posMarker=new Vector3(0,0,-1),
-                    oMarker = new Vector3(fireBallPos.X - bossPos.X, fireBallPos.Y - bossPos.Y, fireBallPos.Z - bossPos.Z);
-                oMarker.Normalize();
+                Vector3 forward=new Vector3(0,0,-1),
+                    flightDirection = new Vector3(fireBallPos.X - bossPos.X, fireBallPos.Y - bossPos.Y, fireBallPos.Z - bossPos.Z);
+                flightDirection.Normalize();
                 // Dot product with forward -Z gives the angle that turns the fireball to face its
                 // flight from the boss.
-                float axisAngle = (float)Math.Acos(oMarker.X * posMarker.X + oMarker.Y * posMarker.Y + oMarker.Z * posMarker.Z);
-                Vector3 axosVector;
+                float axisAngle = (float)Math.Acos(flightDirection.X * forward.X + flightDirection.Y * forward.Y + flightDirection.Z * forward.Z);
+                Vector3 axisVector;
                 // When already aligned the cross product would be zero and could not be
                 // normalized, so any axis works for a zero angle.
                 if (axisAngle==0){
-                    axosVector=new Vector3(1,0,0);
+                    axisVector=new Vector3(1,0,0);
                 }
                 else{
-                    axosVector = new Vector3(oMarker.Y * posMarker.Z - posMarker.Y * oMarker.Z,
-                                             oMarker.Z * posMarker.X - posMarker.Z * oMarker.X, 
-                                             oMarker.X * posMarker.Y - posMarker.X * oMarker.Y);
-                    axosVector.Normalize();
+                    axisVector = new Vector3(flightDirection.Y * forward.Z - forward.Y * flightDirection.Z,
+                                             flightDirection.Z * forward.X - forward.Z * flightDirection.X, 
+                                             flightDirection.X * forward.Y - forward.X * flightDirection.Y);
+                    axisVector.Normalize();
                 }
                 fireRoll += 0.2f;
                 Matrix[] transforms1 = new Matrix[fireBall.Bones.Count];
@@ -411,7 +411,7 @@ namespace JoustingGame {
                         effect.World =
                             transforms1[mesh.ParentBone.Index] *
                             Matrix.CreateRotationZ(fireRoll) *
-                            Matrix.CreateFromAxisAngle(axosVector, -axisAngle) *
+                            Matrix.CreateFromAxisAngle(axisVector, -axisAngle) *
                             Matrix.CreateTranslation(fireBallPos);
                         effect.View = Matrix.CreateLookAt(cameraPos, cameraLookAt,
                             Vector3.Up);
@@ -425,29 +425,28 @@ namespace JoustingGame {
                 
                 //trail starts here.
                 Vector3 trailStep = fireBallPos - bossPos;
-                Vector3 white = new Vector3(1, 0, 0);
+                Vector3 trailColor = new Vector3(1, 0, 0);
                 int step = 1;
                 float scale = 3 ;
                 // Trail segment count grows with attackCounter, so the trail lengthens as the
                 // fireball flies on.
                 for (int i = 0; i < attackCounter*step; i++){
-                    float smaller = (float)i / (float)(attackCounter * step);
+                    float fraction = (float)i / (attackCounter * step);
                     Matrix[] transforms2 = new Matrix[fireTrail.Bones.Count];
-                    Vector3 realTrailStep = new Vector3();
                     // Segments run from the fireball back 95 percent of the way toward the boss.
-                    realTrailStep = fireBallPos - trailStep * (smaller*0.95f);
+                    Vector3 trailPos = fireBallPos - trailStep * (fraction*0.95f);
                     fireTrail.CopyAbsoluteBoneTransformsTo(transforms2);
 
                     Game.GraphicsDevice.RenderState.AlphaBlendEnable = true;
                     foreach (ModelMesh mesh in fireTrail.Meshes){
                         foreach (BasicEffect effect in mesh.Effects){
                             effect.Alpha = 0.8f;
-                            effect.DiffuseColor = white;
+                            effect.DiffuseColor = trailColor;
                             effect.World =
                                 transforms2[mesh.ParentBone.Index] *
                                 Matrix.CreateScale(scale)*
                                 Matrix.CreateRotationY(314f / random.Next(1, 314)) *
-                                Matrix.CreateTranslation(realTrailStep);
+                                Matrix.CreateTranslation(trailPos);
 
                             effect.View = Matrix.CreateLookAt(cameraPos, cameraLookAt,
                                 Vector3.Up);
@@ -464,12 +463,12 @@ namespace JoustingGame {
                     scale = 0.99f * (scale);
                     // Color goes from red toward yellow along the trail, with green capped at 1
                     // after 20 segments.
-                    white.Y += 0.05f;
-                    white.Z += 0.005f;
-                    if (white.Y > 1)
-                        white.Y = 1;
-                    if (white.Z > 1)
-                        white.Z = 1;
+                    trailColor.Y += 0.05f;
+                    trailColor.Z += 0.005f;
+                    if (trailColor.Y > 1)
+                        trailColor.Y = 1;
+                    if (trailColor.Z > 1)
+                        trailColor.Z = 1;
                 }
             }
         }

@@ -10,7 +10,7 @@ namespace JoustingGame {
         public int state = 0;
         public int attackMode = 0;
         public int attackCounter = 0;
-        public Vector3 activeBosPos;
+        public Vector3 activeBossPos;
         public Vector3 wizzardPos, wizzardBasePos;
         public Vector3[] spikePoses;
         Vector3 ballPos, ballDirection, spikeOffset, drawOffset;
@@ -92,12 +92,12 @@ namespace JoustingGame {
                 state++;
             }
             if (state == 1) {
-                wizzardPos.X = activeBosPos.X;
-                wizzardPos.Y = activeBosPos.Y + 30;
-                wizzardPos.Z = activeBosPos.Z;
-                wizzardBasePos.X = activeBosPos.X;
-                wizzardBasePos.Y = activeBosPos.Y + 30;
-                wizzardBasePos.Z = activeBosPos.Z;
+                wizzardPos.X = activeBossPos.X;
+                wizzardPos.Y = activeBossPos.Y + 30;
+                wizzardPos.Z = activeBossPos.Z;
+                wizzardBasePos.X = activeBossPos.X;
+                wizzardBasePos.Y = activeBossPos.Y + 30;
+                wizzardBasePos.Z = activeBossPos.Z;
                 attackCounter++;
                 // The fade-in reaches alpha 0.5 after about 250 frames. By then scale has grown to
                 // about 8, which the clamp fixes exactly.
@@ -139,7 +139,7 @@ namespace JoustingGame {
                     // before rising again.
                     if (attackCounter == 75) {
                         for (int i = 0; i < 5; i++) {
-                            spikePoses[i].Z = activeBosPos.Z + 50;
+                            spikePoses[i].Z = activeBossPos.Z + 50;
                             spikeOffset.Y = -180;
                         }
                     }
@@ -250,12 +250,12 @@ namespace JoustingGame {
                 }
                 wizzardPos.X += moveLeftRight;
                 // This sets Y absolutely rather than adding to it. The wizard sits at
-                // wizzardBasePos.Y + 30 ± moveUpDown, which puts it 60 above activeBosPos when
+                // wizzardBasePos.Y + 30 ± moveUpDown, which puts it 60 above activeBossPos when
                 // coming from state 1.
                 wizzardPos.Y += wizzardBasePos.Y - wizzardPos.Y + 30 + moveUpDown;
-                wizzardPos.Z = activeBosPos.Z;
+                wizzardPos.Z = activeBossPos.Z;
                 wizzardBasePos.X = wizzardPos.X;
-                wizzardBasePos.Z = activeBosPos.Z;
+                wizzardBasePos.Z = activeBossPos.Z;
             }
             if (state == 3 || state == 5 || state == 7) { 
                 // This multiplies on every Update spent in these states, not once per phase.

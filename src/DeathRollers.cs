@@ -242,10 +242,10 @@ namespace JoustingGame {
                             // This is the fraction of the step to go back. For example, projectile
                             // Z 110, step Z 20 and rider Z 100 give 0.5, so the point is halfway
                             // back along the step.
-                            float pCaze = (projectilePos.Z - manPos[i].Z) / projectileDirection.Z;
+                            float t = (projectilePos.Z - manPos[i].Z) / projectileDirection.Z;
                             Vector3 closestPos = new Vector3();
-                            closestPos.X = projectilePos.X - pCaze * projectileDirection.X;
-                            closestPos.Y = projectilePos.Y - pCaze * projectileDirection.Y;
+                            closestPos.X = projectilePos.X - t * projectileDirection.X;
+                            closestPos.Y = projectilePos.Y - t * projectileDirection.Y;
                             closestPos.Z = manPos[i].Z;
                             float distSquared = (float)(Math.Pow(closestPos.X - manPos[i].X, 2) + Math.Pow(closestPos.Y - manPos[i].Y, 2));
 

@@ -370,8 +370,8 @@ namespace JoustingGame
                     sector++;
                     // The boss is placed at X -50, 100 units ahead of the knight, with its Y taken
                     // from the terrain at that point.
-                    boss.activeBosPos = new Vector3(-50, 0, knightPos.Z + 100);
-                    boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                    boss.activeBossPos = new Vector3(-50, 0, knightPos.Z + 100);
+                    boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                     miscTimer = 200;
                 }
             }
@@ -384,8 +384,8 @@ namespace JoustingGame
                 if (miscTimer > 0)
                 {
                     miscTimer--;
-                    boss.activeBosPos.Z = knightPos.Z + 100;
-                    boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                    boss.activeBossPos.Z = knightPos.Z + 100;
+                    boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                     boss.waggon1pos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.waggon1pos));
                     boss.waggon2pos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.waggon2pos));
                     boss.leadCarPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.leadCarPos));
@@ -402,11 +402,11 @@ namespace JoustingGame
             }
             if (sector == 5)
             {
-                boss.activeBosPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Z = knightPos.Z + 100;
                 // In sector 5 the boss parts can leave the heightmap, so each height lookup is
                 // guarded. Off the map, a part keeps its last Y instead of being sampled.
-                if (heightMapInfo.IsOnHeightmap(posOnLandscape(boss.activeBosPos)))
-                    boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                if (heightMapInfo.IsOnHeightmap(posOnLandscape(boss.activeBossPos)))
+                    boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                 if (heightMapInfo.IsOnHeightmap(posOnLandscape(boss.waggon1pos)))
                     boss.waggon1pos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.waggon1pos));
                 if (heightMapInfo.IsOnHeightmap(posOnLandscape(boss.waggon2pos)))
@@ -483,7 +483,7 @@ namespace JoustingGame
                 {
                     boss.archersBested[i] = bowmen1.bested[i];
                 }
-                // Only the knight and the wagon positions are wrapped. activeBosPos follows on its
+                // Only the knight and the wagon positions are wrapped. activeBossPos follows on its
                 // own because it is reset to knightPos.Z + 100 at the top of this block each
                 // frame.
                 if (knightPos.Z > 13500)

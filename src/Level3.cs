@@ -402,8 +402,8 @@ namespace JoustingGame
 
                 // The boss is held 100 units ahead of the knight along Z every frame, so the fight
                 // travels with the rider.
-                boss.activeBosPos.Z = knightPos.Z + 100;
-                boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                boss.activeBossPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                 boss.chariotPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.chariotPos));
 
                 // Boss state 2 starts the combat sector. State 2 is also set on the level, and
@@ -425,8 +425,8 @@ namespace JoustingGame
                     myKnight.hit();
                 }
 
-                boss.activeBosPos.Z = knightPos.Z + 100;
-                boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                boss.activeBossPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                 boss.chariotPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.chariotPos));
 
                 // Boss states 3 and 6 each launch a reinforcement wave of horseArchers1 at X =
@@ -500,7 +500,7 @@ namespace JoustingGame
             if (knightPos.Z > 13500)
             {
                 knightPos.Z -= 3840;
-                boss.activeBosPos.Z -= 3840;
+                boss.activeBossPos.Z -= 3840;
                 boss.chariotPos.Z -= 3840;
                 boss.numberTwoPos.Z -= 3840;
                 for (int i = 0; i < 5; i++)

@@ -329,8 +329,8 @@ namespace JoustingGame
             {
                 boss.Update(gameTime, knightPos, projectilePos, projectileDirection, ref health, ref score, ref bossHealth);
                 // The boss is kept 100 ahead of the knight and snapped to the terrain every frame.
-                boss.activeBosPos.Z = knightPos.Z + 100;
-                boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                boss.activeBossPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                 // When the boss reaches state 2, the level switches to state 2 and the boss fight
                 // sector.
                 if (boss.state == 2) {
@@ -348,8 +348,8 @@ namespace JoustingGame
                     myKnight.hit();
                 }
                
-                boss.activeBosPos.Z = knightPos.Z + 100;
-                boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                boss.activeBossPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
                 // In the fight, positions can leave the heightmap. The guard keeps their last Y
                 // instead of asking for a height off the map.
                 if (heightMapInfo.IsOnHeightmap(posOnLandscape(boss.wizzardBasePos))) {
@@ -366,7 +366,7 @@ namespace JoustingGame
                 // the spawn from repeating next frame.
                 if ((boss.state == 3) || (boss.state == 5) || (boss.state == 7))
                 {
-                    ghostRiders.set(14, (int)boss.activeBosPos.Z);
+                    ghostRiders.set(14, (int)boss.activeBossPos.Z);
                     boss.state++;
                 }
                 // The increment makes the change to level state 3 happen only once. State 11 is
@@ -400,7 +400,7 @@ namespace JoustingGame
             if (knightPos.Z > 13500)
             {
                 knightPos.Z -= 3840;
-                boss.activeBosPos.Z -= 3840;
+                boss.activeBossPos.Z -= 3840;
                 boss.wizzardPos.Z -= 3840;
                 boss.wizzardBasePos.Z -= 3840;
                 for (int i = 0; i < 5; i++)

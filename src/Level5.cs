@@ -498,8 +498,8 @@ namespace JoustingGame
 
                     // The active boss is pinned 90 units ahead of the knight and placed at ground
                     // height each frame.
-                    boss.activeBosPos.Z = knightPos.Z + 90;
-                    boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                    boss.activeBossPos.Z = knightPos.Z + 90;
+                    boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
 
                     boss.chariotPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.chariotPos));
                     // Boss state 2 begins the fight proper. The level state 2 that is set here
@@ -522,8 +522,8 @@ namespace JoustingGame
                         myKnight.hit();
                     }
 
-                    boss.activeBosPos.Z = knightPos.Z + 90;
-                    boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                    boss.activeBossPos.Z = knightPos.Z + 90;
+                    boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
 
                     boss.chariotPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.chariotPos));
 
@@ -603,7 +603,7 @@ namespace JoustingGame
             // here too, or it will be left 3840 units ahead after the jump.
             if (knightPos.Z > 13500)
             {
-                knightPos.Z -= 3840; boss.activeBosPos.Z -= 3840; boss.chariotPos.Z -= 3840;
+                knightPos.Z -= 3840; boss.activeBossPos.Z -= 3840; boss.chariotPos.Z -= 3840;
                 boss.numberTwoPos.Z -= 3840; boss.actualPos.Z -= 3840;
                 // Only waves whose on flag is set are shifted. Inactive waves keep their parked Z
                 // values, such as 6000 or 10000, so they are not dragged back into view.

@@ -371,7 +371,7 @@ namespace JoustingGame {
                     boss.bossBasePos.Z = boss.bossBasePos.Z - 3840;
                     boss.bossPos.Z = boss.bossPos.Z - 3840;
                     boss.fireBallPos.Z = boss.fireBallPos.Z - 3840;
-                    boss.actualBosPos.Z = boss.actualBosPos.Z - 3840;
+                    boss.actualBossPos.Z = boss.actualBossPos.Z - 3840;
                     boss.bossTargetPos.Z = boss.bossTargetPos.Z - 3840;
                 }
 

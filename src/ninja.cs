@@ -764,7 +764,7 @@ namespace JoustingGame
         /// This is the Z spacing between riders. The set methods place riders at 0, 1, 2, 2.5 and 3
         /// times this value behind the leader.
         /// </summary>
-        float incriment = 100;
+        float increment = 100;
 
         public GhostRiders(Game game)
             : base(game)
@@ -789,19 +789,19 @@ namespace JoustingGame
 
                     pos[1].X = pos[0].X - 180;
                     pos[1].Y = pos[0].Y;
-                    pos[1].Z = pos[0].Z + incriment;
+                    pos[1].Z = pos[0].Z + increment;
 
                     pos[2].X = pos[0].X + 100;
                     pos[2].Y = pos[0].Y;
-                    pos[2].Z = pos[0].Z + incriment * 2;
+                    pos[2].Z = pos[0].Z + increment * 2;
 
                     pos[3].X = pos[0].X - 100;
                     pos[3].Y = pos[0].Y;
-                    pos[3].Z = pos[0].Z + incriment * 2.5f;
+                    pos[3].Z = pos[0].Z + increment * 2.5f;
 
                     pos[4].X = pos[0].X + 180;
                     pos[4].Y = pos[0].Y;
-                    pos[4].Z = pos[0].Z + incriment * 3;
+                    pos[4].Z = pos[0].Z + increment * 3;
                 }
 
                 if (group == 2)
@@ -812,19 +812,19 @@ namespace JoustingGame
 
                     pos[1].X = pos[0].X - 180;
                     pos[1].Y = pos[0].Y;
-                    pos[1].Z = pos[0].Z + incriment;
+                    pos[1].Z = pos[0].Z + increment;
 
                     pos[2].X = pos[0].X + 100;
                     pos[2].Y = pos[0].Y;
-                    pos[2].Z = pos[0].Z + incriment * 2;
+                    pos[2].Z = pos[0].Z + increment * 2;
 
                     pos[3].X = pos[0].X - 100;
                     pos[3].Y = pos[0].Y;
-                    pos[3].Z = pos[0].Z + incriment * 2.5f;
+                    pos[3].Z = pos[0].Z + increment * 2.5f;
 
                     pos[4].X = pos[0].X + 180;
                     pos[4].Y = pos[0].Y;
-                    pos[4].Z = pos[0].Z + incriment * 3;
+                    pos[4].Z = pos[0].Z + increment * 3;
                 }
 
                 if (group == 3)
@@ -835,19 +835,19 @@ namespace JoustingGame
 
                     pos[1].X = pos[0].X - 180;
                     pos[1].Y = pos[0].Y;
-                    pos[1].Z = pos[0].Z + incriment;
+                    pos[1].Z = pos[0].Z + increment;
 
                     pos[2].X = pos[0].X + 100;
                     pos[2].Y = pos[0].Y;
-                    pos[2].Z = pos[0].Z + incriment * 2;
+                    pos[2].Z = pos[0].Z + increment * 2;
 
                     pos[3].X = pos[0].X - 100;
                     pos[3].Y = pos[0].Y;
-                    pos[3].Z = pos[0].Z + incriment * 2.5f;
+                    pos[3].Z = pos[0].Z + increment * 2.5f;
 
                     pos[4].X = pos[0].X + 180;
                     pos[4].Y = pos[0].Y;
-                    pos[4].Z = pos[0].Z + incriment * 3;
+                    pos[4].Z = pos[0].Z + increment * 3;
                 }
 
 
@@ -863,19 +863,19 @@ namespace JoustingGame
 
                 pos[1].X = pos[0].X - 100;
                 pos[1].Y = pos[0].Y;
-                pos[1].Z = pos[0].Z + incriment;
+                pos[1].Z = pos[0].Z + increment;
 
                 pos[2].X = pos[0].X + 50;
                 pos[2].Y = pos[0].Y;
-                pos[2].Z = pos[0].Z + incriment * 2;
+                pos[2].Z = pos[0].Z + increment * 2;
 
                 pos[3].X = pos[0].X - 50;
                 pos[3].Y = pos[0].Y;
-                pos[3].Z = pos[0].Z + incriment * 2.5f;
+                pos[3].Z = pos[0].Z + increment * 2.5f;
 
                 pos[4].X = pos[0].X + 100;
                 pos[4].Y = pos[0].Y;
-                pos[4].Z = pos[0].Z + incriment * 3;
+                pos[4].Z = pos[0].Z + increment * 3;
 
             }
 

@@ -41,7 +41,7 @@ namespace JoustingGame.Tests
             boss.load();
             boss.reset();
             int health = 100, score = 0, bossHealth = 100;
-            boss.activeBosPos = new Vector3(0, 0, 100);
+            boss.activeBossPos = new Vector3(0, 0, 100);
             Vector3 knight = new Vector3(48, 12, 0);
             Vector3 lance = knight;
             Action update = () => boss.Update(Frame(), knight, lance, Step, ref health, ref score, ref bossHealth);
@@ -102,7 +102,7 @@ namespace JoustingGame.Tests
                 boss.load();
                 boss.reset();
                 int health = 100, score = 0, bossHealth = 100;
-                boss.activeBosPos = new Vector3(0, 0, 90);
+                boss.activeBossPos = new Vector3(0, 0, 90);
                 Vector3 knight = new Vector3(0, 12, 0);
                 Vector3 lance = knight;
                 Action update = () => boss.Update(Frame(), knight, lance, Step, ref health, ref score, ref bossHealth);
@@ -177,7 +177,7 @@ namespace JoustingGame.Tests
                 // dragon falls when it next returns.
                 Until(() => boss.state == 3, () =>
                 {
-                    lance = mode() == 1 && counter() > 40 ? boss.actualBosPos + new Vector3(2, 2, -5) : knight;
+                    lance = mode() == 1 && counter() > 40 ? boss.actualBossPos + new Vector3(2, 2, -5) : knight;
                     update();
                 }, 15000);
                 Assert.Equal(5, score);

@@ -204,7 +204,7 @@ namespace JoustingGame.Tests
                 object[] foes = { Field<object>(level, "swordsmen1"), Field<object>(level, "swordsmen2"), Field<object>(level, "bowmen1"),
                                   Field<object>(level, "bowmen2"), Field<object>(level, "hawkArchers1"),
                                   Field<object>(level, "deathRollers1"), Field<object>(level, "deathRollers2") };
-                return () => Field<int>(level, "sector") < 10 ? Foe(level, foes) : boss.actualBosPos;
+                return () => Field<int>(level, "sector") < 10 ? Foe(level, foes) : boss.actualBossPos;
             }, level =>
             {
                 // While a fireball comes the knight keeps 40 to the side of it.
