@@ -408,7 +408,7 @@ namespace JoustingGame
 
                                 // This is the squared distance in the XY plane, so 100 means a hit
                                 // radius of 10 units. Math.Pow is used only to square the values.
-                                float sDist = (float)(System.Math.Pow(sPos.X - pos[i].X, 2) + System.Math.Pow(sPos.Y - pos[i].Y, 2));
+                                float sDist = (float)(Math.Pow(sPos.X - pos[i].X, 2) + Math.Pow(sPos.Y - pos[i].Y, 2));
 
                                 if (sDist < 100)
                                 {
@@ -443,7 +443,7 @@ namespace JoustingGame
                                 sPos.Y = arrowPos[i].Y - 5.5f - (projPortion * arrowDirection[i].Y);
                                 sPos.Z = knightPos.Z;
 
-                                float sDist = (float)(System.Math.Pow(sPos.X - knightPos.X, 2) + System.Math.Pow(sPos.Y - knightPos.Y, 2));
+                                float sDist = (float)(Math.Pow(sPos.X - knightPos.X, 2) + Math.Pow(sPos.Y - knightPos.Y, 2));
 
                                 // The squared radius of 144 gives a hit radius of 12 units. There
                                 // is no flag to stop a repeat, so health is lost once on each

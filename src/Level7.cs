@@ -406,8 +406,8 @@ namespace JoustingGame
             {
                 boss.Update(gameTime, knightPos, projectilePos, projectileDirection, ref health, ref score, ref bossHealth);
 
-                boss.activeBosPos.Z = knightPos.Z + 100;
-                boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                boss.activeBossPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
 
                 // Boss state 2 marks the end of the intro fight. Level state 2 is kept until
                 // sector 17 as the trigger for the fireworks setup.
@@ -424,8 +424,8 @@ namespace JoustingGame
                 boss.Update(gameTime, knightPos, projectilePos, projectileDirection, ref health, ref score, ref bossHealth);
                 if (boss.playHit) { models.hit.Play( 0.8f, 0.5f, 0 ); boss.playHit = false; myKnight.hit(); }
 
-                boss.activeBosPos.Z = knightPos.Z + 100;
-                boss.activeBosPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBosPos));
+                boss.activeBossPos.Z = knightPos.Z + 100;
+                boss.activeBossPos.Y = heightMapInfo.GetHeight(posOnLandscape(boss.activeBossPos));
 
                 if (heightMapInfo.IsOnHeightmap(posOnLandscape(boss.wizzardBasePos)))
                 {
@@ -444,7 +444,7 @@ namespace JoustingGame
                 // makes sure each wave starts only once.
                 if (boss.state == 3 || boss.state == 5 || boss.state == 7)
                 {    
-                    ghostRiders.set( 14, (int)boss.activeBosPos.Z );
+                    ghostRiders.set( 14, (int)boss.activeBossPos.Z );
                     boss.state++;
                 }
 
@@ -478,7 +478,7 @@ namespace JoustingGame
                 {
                     knightPos.Z -= 3840;
 
-                    boss.activeBosPos.Z -= 3840;
+                    boss.activeBossPos.Z -= 3840;
                     boss.wizzardPos.Z -= 3840;
                     boss.wizzardBasePos.Z -= 3840;
 
@@ -726,8 +726,8 @@ namespace JoustingGame
 
                                 // hitDetect is a squared distance, so the limit of 250 below is a
                                 // radius of about 15.8 units around the knight in the X/Y plane.
-                                hitDetect = (float)(Math.Pow((double)(intersect.X - knightPos.X), 2.0)
-                                    + Math.Pow((double)(intersect.Y - knightPos.Y), 2.0))
+                                hitDetect = (float)(Math.Pow(intersect.X - knightPos.X, 2.0)
+                                    + Math.Pow(intersect.Y - knightPos.Y, 2.0))
                                     ;
 
                                 if (hitDetect < 250)
@@ -864,8 +864,8 @@ namespace JoustingGame
                     intersect.Y = projectilePos.Y - (dist * projectileDirection.Y);
                     intersect.Z = actualBossPos.Z;
 
-                    hitDetect = (float)(Math.Pow((double)(intersect.X - actualBossPos.X), 2.0)
-                        + Math.Pow((double)(intersect.Y - actualBossPos.Y), 2.0))
+                    hitDetect = (float)(Math.Pow(intersect.X - actualBossPos.X, 2.0)
+                        + Math.Pow(intersect.Y - actualBossPos.Y, 2.0))
                         ;
 
                     if(hitDetect < 100)
@@ -982,8 +982,8 @@ namespace JoustingGame
                     intersect.Z = actualBossPos.Z;
 
 
-                    hitDetect = (float)(Math.Pow((double)(intersect.X - actualBossPos.X), 2.0)
-                        + Math.Pow((double)(intersect.Y - actualBossPos.Y), 2.0))
+                    hitDetect = (float)(Math.Pow(intersect.X - actualBossPos.X, 2.0)
+                        + Math.Pow(intersect.Y - actualBossPos.Y, 2.0))
                         ;
 
                     // Lance hits count only while bossHealth is above 0, so score and health stop

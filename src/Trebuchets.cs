@@ -171,7 +171,7 @@ namespace JoustingGame
                 {
                     // Squared X-Y distance under 144 means within 12 units, e.g. offsets (6, 8)
                     // give 100, a hit.
-                    if (Math.Pow((double)(projectilePos.X - shieldPos1.X), 2) + Math.Pow((double)(projectilePos.Y - shieldPos1.Y), 2) < 144)
+                    if (Math.Pow(projectilePos.X - shieldPos1.X, 2) + Math.Pow(projectilePos.Y - shieldPos1.Y, 2) < 144)
                     {
                         launch1 = true;
                         hit = true;
