@@ -43,7 +43,7 @@ namespace JoustingGame
         //Animation
         AnimationPlayer animationPlayerHorse;
         AnimationPlayer animationPlayer;
-        SkinnedModel.AnimationClip clip;
+        AnimationClip clip;
         Matrix[] objectTransform = new Matrix[1];
 
         //shield
@@ -100,7 +100,7 @@ namespace JoustingGame
             if (skinningDataHorse == null)
                 throw new InvalidOperationException
                     ("This model does not contain a SkinningData tag.");
-            SkinnedModel.AnimationClip clipHorse = skinningDataHorse.AnimationClips["Default Take"];
+            AnimationClip clipHorse = skinningDataHorse.AnimationClips["Default Take"];
             animationPlayerHorse = new AnimationPlayer(skinningDataHorse);
             animationPlayerHorse.StartClip(clipHorse);
 

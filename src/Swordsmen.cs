@@ -634,11 +634,11 @@ namespace JoustingGame
                             // 1 at its previous position. The Z bracket above already keeps this
                             // between 0 and 1, and projectileDirection.Z is nonzero whenever that
                             // bracket passes, so the division is defined. Example: tip at Z 1000,
-                            // direction Z 20, soldier at Z 990 gives dz = 0.5.
-                            float dz = (projectilePos.Z - pos[i].Z) / projectileDirection.Z;
+                            // direction Z 20, soldier at Z 990 gives t = 0.5.
+                            float t = (projectilePos.Z - pos[i].Z) / projectileDirection.Z;
                             Vector3 interPos = new Vector3();
-                            interPos.X = projectilePos.X - dz * projectileDirection.X;
-                            interPos.Y = projectilePos.Y - dz * projectileDirection.Y;
+                            interPos.X = projectilePos.X - t * projectileDirection.X;
+                            interPos.Y = projectilePos.Y - t * projectileDirection.Y;
                             interPos.Z = pos[i].Z;
                             // Squared distance in the X-Y plane only, compared with 64, which
                             // means a hit radius of 8 units. Example: offsets of 5 and 6 give 25 +
