@@ -1545,14 +1545,14 @@ namespace JoustingGame
                 // the wizard's defeat.
                 Color fadeOutColor = new Color(255, 255, 255, fadeOutAlpha);
 
-                testSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-                testSpriteBatch.Draw(hudText,
+                hudSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                hudSpriteBatch.Draw(blankTexture,
                     new Rectangle(0, 
                         0,
                         Game.GraphicsDevice.Viewport.Width,
                         Game.GraphicsDevice.Viewport.Height),
                     fadeOutColor);
-                testSpriteBatch.End();
+                hudSpriteBatch.End();
             }
 
         }

@@ -25,7 +25,7 @@ namespace JoustingGame
             : base(game)
         {
             // One sprite batch per level, created up front and reused by drawHud every frame.
-            testSpriteBatch = new SpriteBatch(game.GraphicsDevice);
+            hudSpriteBatch = new SpriteBatch(game.GraphicsDevice);
         }
 
         // These should be set in they derived level and through out the shared methods
@@ -47,8 +47,8 @@ namespace JoustingGame
         protected Model terrainModel;
         public modelKit models;
         protected HeightMapInfo heightMapInfo;
-        protected SpriteBatch testSpriteBatch;
-        protected SpriteFont courier;
+        protected SpriteBatch hudSpriteBatch;
+        protected SpriteFont hudFont;
         public int score = 0;
         public int finalScore;
         public int health = 100;
@@ -114,8 +114,8 @@ namespace JoustingGame
         private float[] stickTrackerLeftY = new float[framesToTrackY];
         private float[] stickTrackerRightX = new float[framesToTrackX];
         private float[] stickTrackerRightY = new float[framesToTrackY];
-        private int stickTrackerItteratorX = 0;
-        private int stickTrackerItteratorY = 0;
+        private int stickTrackerIteratorX = 0;
+        private int stickTrackerIteratorY = 0;
         private float avgStickLeftX;
         private float avgStickLeftY;
         private float avgStickRightX;
@@ -146,7 +146,7 @@ namespace JoustingGame
 
         protected Model testMarker;
         protected Vector3 testVector;
-        protected Texture2D hudText;
+        protected Texture2D blankTexture;
 
         public virtual void reset()
         {
@@ -171,8 +171,8 @@ namespace JoustingGame
             lanceBody = Game.Content.Load<Model>(@"Models\characters\lanceBody");
             lanceExtender1 = Game.Content.Load<Model>(@"Models\characters\lanceExtender1");
             lanceTrail = Game.Content.Load<Model>(@"Models\characters\lanceTrail2");
-            courier = Game.Content.Load<SpriteFont>(@"menufont");
-            hudText = Game.Content.Load<Texture2D>(@"blank");
+            hudFont = Game.Content.Load<SpriteFont>(@"menufont");
+            blankTexture = Game.Content.Load<Texture2D>(@"blank");
             levelComplete = Game.Content.Load<Texture2D>(@"textures\levelComplete");
 
             return true;
@@ -256,38 +256,38 @@ namespace JoustingGame
             // the same with the left stick. Other styles keep the sticks separate.
             if (controlStyle == 4)
             {
-                stickTrackerLeftX[stickTrackerItteratorX] = gp1state.ThumbSticks.Right.X;
-                stickTrackerLeftY[stickTrackerItteratorY] = gp1state.ThumbSticks.Right.Y;
-                stickTrackerRightX[stickTrackerItteratorX] = gp1state.ThumbSticks.Right.X;
-                stickTrackerRightY[stickTrackerItteratorY] = gp1state.ThumbSticks.Right.Y;
-                stickTrackerItteratorX++;
-                stickTrackerItteratorY++;
+                stickTrackerLeftX[stickTrackerIteratorX] = gp1state.ThumbSticks.Right.X;
+                stickTrackerLeftY[stickTrackerIteratorY] = gp1state.ThumbSticks.Right.Y;
+                stickTrackerRightX[stickTrackerIteratorX] = gp1state.ThumbSticks.Right.X;
+                stickTrackerRightY[stickTrackerIteratorY] = gp1state.ThumbSticks.Right.Y;
+                stickTrackerIteratorX++;
+                stickTrackerIteratorY++;
                 // Ring buffers: the X buffers hold 30 frames and the Y buffers 40, so each index
                 // wraps on its own length.
-                if (stickTrackerItteratorX >= framesToTrackX) stickTrackerItteratorX = 0;
-                if (stickTrackerItteratorY >= framesToTrackY) stickTrackerItteratorY = 0;
+                if (stickTrackerIteratorX >= framesToTrackX) stickTrackerIteratorX = 0;
+                if (stickTrackerIteratorY >= framesToTrackY) stickTrackerIteratorY = 0;
             }
             else if (controlStyle == 3)
             {
-                stickTrackerLeftX[stickTrackerItteratorX] = gp1state.ThumbSticks.Left.X;
-                stickTrackerLeftY[stickTrackerItteratorY] = gp1state.ThumbSticks.Left.Y;
-                stickTrackerRightX[stickTrackerItteratorX] = gp1state.ThumbSticks.Left.X;
-                stickTrackerRightY[stickTrackerItteratorY] = gp1state.ThumbSticks.Left.Y;
-                stickTrackerItteratorX++;
-                stickTrackerItteratorY++;
-                if (stickTrackerItteratorX >= framesToTrackX) stickTrackerItteratorX = 0;
-                if (stickTrackerItteratorY >= framesToTrackY) stickTrackerItteratorY = 0;
+                stickTrackerLeftX[stickTrackerIteratorX] = gp1state.ThumbSticks.Left.X;
+                stickTrackerLeftY[stickTrackerIteratorY] = gp1state.ThumbSticks.Left.Y;
+                stickTrackerRightX[stickTrackerIteratorX] = gp1state.ThumbSticks.Left.X;
+                stickTrackerRightY[stickTrackerIteratorY] = gp1state.ThumbSticks.Left.Y;
+                stickTrackerIteratorX++;
+                stickTrackerIteratorY++;
+                if (stickTrackerIteratorX >= framesToTrackX) stickTrackerIteratorX = 0;
+                if (stickTrackerIteratorY >= framesToTrackY) stickTrackerIteratorY = 0;
             }
             else
             {
-                stickTrackerLeftX[stickTrackerItteratorX] = gp1state.ThumbSticks.Left.X;
-                stickTrackerLeftY[stickTrackerItteratorY] = gp1state.ThumbSticks.Left.Y;
-                stickTrackerRightX[stickTrackerItteratorX] = gp1state.ThumbSticks.Right.X;
-                stickTrackerRightY[stickTrackerItteratorY] = gp1state.ThumbSticks.Right.Y;
-                stickTrackerItteratorX++;
-                stickTrackerItteratorY++;
-                if (stickTrackerItteratorX >= framesToTrackX) stickTrackerItteratorX = 0;
-                if (stickTrackerItteratorY >= framesToTrackY) stickTrackerItteratorY = 0;
+                stickTrackerLeftX[stickTrackerIteratorX] = gp1state.ThumbSticks.Left.X;
+                stickTrackerLeftY[stickTrackerIteratorY] = gp1state.ThumbSticks.Left.Y;
+                stickTrackerRightX[stickTrackerIteratorX] = gp1state.ThumbSticks.Right.X;
+                stickTrackerRightY[stickTrackerIteratorY] = gp1state.ThumbSticks.Right.Y;
+                stickTrackerIteratorX++;
+                stickTrackerIteratorY++;
+                if (stickTrackerIteratorX >= framesToTrackX) stickTrackerIteratorX = 0;
+                if (stickTrackerIteratorY >= framesToTrackY) stickTrackerIteratorY = 0;
             }
 
             avgStickLeftX = 0;
@@ -295,19 +295,19 @@ namespace JoustingGame
             avgStickRightX = 0;
             avgStickRightY = 0;
             // Starts at the next write slot and walks backwards through the left-X history.
-            int tempItex = stickTrackerItteratorX;
-            float tempMult = 1f;
+            int trackerIndex = stickTrackerIteratorX;
+            float attenuation = 1f;
 
             for (int i = 1; i < framesToTrackX; i++)
             {
                 // this attenuates the effect of the controller reaturning to zero so bearing is not corrected straight away (would make vison more difficult)
-                stickTrackerLeftX[tempItex] = stickTrackerLeftX[tempItex] * tempMult;
-                tempItex--;
-                if (tempItex < 0) tempItex = framesToTrackX - 1;
+                stickTrackerLeftX[trackerIndex] = stickTrackerLeftX[trackerIndex] * attenuation;
+                trackerIndex--;
+                if (trackerIndex < 0) trackerIndex = framesToTrackX - 1;
                 // Each step back scales the sample 0.005 less, from 1.0 down to 0.86 for the
                 // oldest one. The stored samples are rescaled again every frame, so older input
                 // keeps shrinking.
-                tempMult -= 0.005f;
+                attenuation -= 0.005f;
             }
 
             for (int i = 0; i < framesToTrackX; i++)
@@ -394,16 +394,16 @@ namespace JoustingGame
                 lanceTipPos.Y = handPos.Y + lanceLength * (float)Math.Sin(avgStickRightY);
             }
 
-            float hack1 = 8;
-            float hack2 = 16;
+            float crosshair1Distance = 8;
+            float crosshair2Distance = 16;
             // The crosshairs lie on the hand-to-tip line, 8 and 16 lance lengths out. With an
             // 11-unit lance that is 88 and 176 units from the hand.
-            crosshair1.X = handPos.X - (handPos.X - lanceTipPos.X) * hack1;
-            crosshair1.Y = handPos.Y - (handPos.Y - lanceTipPos.Y) * hack1;
-            crosshair1.Z = handPos.Z - (handPos.Z - lanceTipPos.Z) * hack1;
-            crosshair2.X = handPos.X - (handPos.X - lanceTipPos.X) * hack2;
-            crosshair2.Y = handPos.Y - (handPos.Y - lanceTipPos.Y) * hack2;
-            crosshair2.Z = handPos.Z - (handPos.Z - lanceTipPos.Z) * hack2;
+            crosshair1.X = handPos.X - (handPos.X - lanceTipPos.X) * crosshair1Distance;
+            crosshair1.Y = handPos.Y - (handPos.Y - lanceTipPos.Y) * crosshair1Distance;
+            crosshair1.Z = handPos.Z - (handPos.Z - lanceTipPos.Z) * crosshair1Distance;
+            crosshair2.X = handPos.X - (handPos.X - lanceTipPos.X) * crosshair2Distance;
+            crosshair2.Y = handPos.Y - (handPos.Y - lanceTipPos.Y) * crosshair2Distance;
+            crosshair2.Z = handPos.Z - (handPos.Z - lanceTipPos.Z) * crosshair2Distance;
 
 
             if (!myKnight.unHorsed)
@@ -550,11 +550,11 @@ namespace JoustingGame
         {
             // Snaps the markers to a 210-unit grid (60 * 7). For example, at Z 500 the remainder
             // is 80, so posts stand at 420, 630 and onward, five per side.
-            int waymarkerModIntterHack = (int)knightPos.Z % ((int)terrainScale * 7);
+            int waymarkerOffset = (int)knightPos.Z % ((int)terrainScale * 7);
 
             for (int i = 0; i < 5; i++)
             {
-                Vector3 waymarkerPos = new Vector3(maxKnightX + 10, 0, knightPos.Z - waymarkerModIntterHack + (i * terrainScale * 7));
+                Vector3 waymarkerPos = new Vector3(maxKnightX + 10, 0, knightPos.Z - waymarkerOffset + (i * terrainScale * 7));
                 if (heightMapInfo.IsOnHeightmap(posOnLandscape(waymarkerPos)))
                 {
                     // Markers off the height map stay at Y 0.
@@ -629,34 +629,13 @@ namespace JoustingGame
             float partScale = 2;
 
 
-            Vector3 worldAxis2 = new Vector3(1, 0, 0);
+            Vector3 trailColor = new Vector3(1, 0, 0);
 
 
 
             // Divides by the Z gap between tip and hand, which shrinks toward zero when the lance
             // points sideways.
             Vector3 interPos = lanceTipPos + ((lanceTipPos - handPos) / (lanceTipPos.Z - handPos.Z)) * ((projectilePos.Z - lanceTipPos.Z) / 5);
-            Vector3 lanceMidVector = interPos - lanceTipPos;
-            Vector3 lanceMidVector2 = projectilePos - interPos;
-
-            // for the projectile, has no offset from interpos
-            Vector3 direction1 = projectileDirection;
-            direction1.Normalize();
-            float angle1 = (float)Math.Acos(direction1.X * worldAxis.X + direction1.Y * worldAxis.Y + direction1.Z * worldAxis.Z);
-            Vector3 lanceRotationAxis1;
-            if (angle1 == 0)
-            {
-                lanceRotationAxis1 = new Vector3(1, 0, 0);
-                angle1 = 1f;
-            }
-            else
-            {
-                lanceRotationAxis1 = new Vector3(
-                        direction1.Y * worldAxis.Z - worldAxis.Y * direction1.Z,
-                        direction1.Z * worldAxis.X - worldAxis.Z * direction1.X,
-                        direction1.X * worldAxis.Y - worldAxis.X * direction1.Y);
-                lanceRotationAxis1.Normalize();
-            }
 
             // The projectile is drawn half transparent. Blending is switched off again right after
             // so later draws are opaque.
@@ -690,11 +669,8 @@ namespace JoustingGame
             // projectile is idle.
             for (int i = 0; i < projectileDurationCounter * numOfParts; i++)
             {
-                float intter = (float)i / (projectileDurationCounter * numOfParts);
-                float inverseIntter = (float)(projectileDurationCounter * numOfParts) / i;
-                Vector3 tempPoint = lanceTipPos + (-lanceTipPos + interPos) * intter;
-                Vector3 tempPoint2 = projectilePos - (projectilePos - interPos) * intter;
-                Vector3 trailPos = lanceTipPos + (tempPoint2 - tempPoint) * intter;
+                float fraction = (float)i / (projectileDurationCounter * numOfParts);
+                Vector3 tempPoint = lanceTipPos + (-lanceTipPos + interPos) * fraction;
 
                 // draw the connecting parts between lance body and the projectile
                 lanceExtender1.CopyAbsoluteBoneTransformsTo(lanceTransforms);
@@ -716,7 +692,7 @@ namespace JoustingGame
 
                 // Trail pieces are spread back along the current direction, up to 95% of the
                 // distance covered.
-                Vector3 trailpos = projectilePos - (projectileDirection * (projectileDurationCounter * intter*.95f));
+                Vector3 trailPos = projectilePos - (projectileDirection * (projectileDurationCounter * fraction*.95f));
 
                 // draw a second one with varying spin speed
                 lanceTrail.CopyAbsoluteBoneTransformsTo(lanceTransforms);
@@ -730,13 +706,13 @@ namespace JoustingGame
                         // blend the trails together so it doesn't look weird
 
                         basicEffect.Alpha = .8f;
-                        basicEffect.EmissiveColor = worldAxis2;
-                        basicEffect.DiffuseColor = worldAxis2;
+                        basicEffect.EmissiveColor = trailColor;
+                        basicEffect.DiffuseColor = trailColor;
 
                         basicEffect.World = lanceTransforms[mesh.ParentBone.Index] *
                         Matrix.CreateScale(partScale) *
                         Matrix.CreateRotationY((314 / (float)random.Next(1, 314))) *
-                        Matrix.CreateTranslation(trailpos);
+                        Matrix.CreateTranslation(trailPos);
 
                         basicEffect.View = Matrix.CreateLookAt(cameraPos, cameraLookAt, Vector3.Up);
                         basicEffect.Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), aspectRatio, 1.0f, farPlaneDist);
@@ -750,10 +726,10 @@ namespace JoustingGame
                 partScale *= .95f;
 
                 // make the colour go towards white at the tail
-                worldAxis2.Y += .05f;
-                worldAxis2.Z += .005f;
-                if (worldAxis2.Y > 1) worldAxis2.Y = 1f;
-                if (worldAxis2.Z > 1) worldAxis2.Z = 1f;
+                trailColor.Y += .05f;
+                trailColor.Z += .005f;
+                if (trailColor.Y > 1) trailColor.Y = 1f;
+                if (trailColor.Z > 1) trailColor.Z = 1f;
 
 
 
@@ -898,45 +874,44 @@ namespace JoustingGame
         {
             // These hold the full viewport size. The safe area below is an inset of 10% on each
             // side.
-            int midX = Game.GraphicsDevice.Viewport.Width;
-            int midY = Game.GraphicsDevice.Viewport.Height;
+            int viewportWidth = Game.GraphicsDevice.Viewport.Width;
+            int viewportHeight = Game.GraphicsDevice.Viewport.Height;
 
-            Rectangle titleSafeArea = new Rectangle(midX / 10, midY / 10, midX * 8 / 10, midY * 8 / 10);
-            String drawString = "health : " + health + "\nscore  : " + score;
+            Rectangle titleSafeArea = new Rectangle(viewportWidth / 10, viewportHeight / 10, viewportWidth * 8 / 10, viewportHeight * 8 / 10);
 
-            testSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            hudSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
 
-            testSpriteBatch.DrawString(courier, score.ToString(), new Vector2(titleSafeArea.Right - 230, 10), hudColour);
+            hudSpriteBatch.DrawString(hudFont, score.ToString(), new Vector2(titleSafeArea.Right - 230, 10), hudColour);
 
-            testSpriteBatch.Draw(hudText, new Rectangle(titleSafeArea.Right - 232, 58, 204, 2), hudColour);
-            testSpriteBatch.Draw(hudText, new Rectangle(titleSafeArea.Right - 232, 100, 204, 2), hudColour);
-            testSpriteBatch.Draw(hudText, new Rectangle(titleSafeArea.Right - 232, 58, 2, 44), hudColour);
-            testSpriteBatch.Draw(hudText, new Rectangle(titleSafeArea.Right - 30, 58, 2, 44), hudColour);
+            hudSpriteBatch.Draw(blankTexture, new Rectangle(titleSafeArea.Right - 232, 58, 204, 2), hudColour);
+            hudSpriteBatch.Draw(blankTexture, new Rectangle(titleSafeArea.Right - 232, 100, 204, 2), hudColour);
+            hudSpriteBatch.Draw(blankTexture, new Rectangle(titleSafeArea.Right - 232, 58, 2, 44), hudColour);
+            hudSpriteBatch.Draw(blankTexture, new Rectangle(titleSafeArea.Right - 30, 58, 2, 44), hudColour);
             // At 100 health the bar is pure green (G 250), and at 0 it is red. It is 2 pixels wide
             // per health point, so 200 pixels inside a 204-pixel outline.
             barColor.R = (byte)(250 - health * 2.5);
             barColor.G = (byte)(health * 2.5);
-            barColor.B = (byte)0;
-            Rectangle tempBarRec = new Rectangle(titleSafeArea.Right - 230, 60, health * 2, 40);
-            testSpriteBatch.Draw(hudText, tempBarRec, barColor);
+            barColor.B = 0;
+            Rectangle healthBarRec = new Rectangle(titleSafeArea.Right - 230, 60, health * 2, 40);
+            hudSpriteBatch.Draw(blankTexture, healthBarRec, barColor);
 
             if (state == 2)
             {
                 bossBarColor.R = (byte)(250 - bossHealth * 2.5);
                 bossBarColor.G = (byte)(bossHealth * 2.5);
-                bossBarColor.B = (byte)0;
+                bossBarColor.B = 0;
                 // The vertical boss bar spans the middle half of the safe-area height and fills
                 // from the bottom in proportion to bossHealth out of 100.
-                Rectangle tempBarRec2 = new Rectangle(titleSafeArea.Right - 70, titleSafeArea.Top + (titleSafeArea.Height / 4), 45, titleSafeArea.Height / 2);
+                Rectangle bossBarRec = new Rectangle(titleSafeArea.Right - 70, titleSafeArea.Top + (titleSafeArea.Height / 4), 45, titleSafeArea.Height / 2);
 
                 // hud outline
-                testSpriteBatch.Draw(hudText, new Rectangle(tempBarRec2.X - 2, tempBarRec2.Y - 2, 2, tempBarRec2.Height + 4), hudColour);
-                testSpriteBatch.Draw(hudText, new Rectangle(tempBarRec2.Right, tempBarRec2.Y - 2, 2, tempBarRec2.Height + 4), hudColour);
-                testSpriteBatch.Draw(hudText, new Rectangle(tempBarRec2.X - 2, tempBarRec2.Y - 2, tempBarRec2.Width + 4, 2), hudColour);
-                testSpriteBatch.Draw(hudText, new Rectangle(tempBarRec2.Left - 2, tempBarRec2.Bottom, tempBarRec2.Width + 4, 2), hudColour);
+                hudSpriteBatch.Draw(blankTexture, new Rectangle(bossBarRec.X - 2, bossBarRec.Y - 2, 2, bossBarRec.Height + 4), hudColour);
+                hudSpriteBatch.Draw(blankTexture, new Rectangle(bossBarRec.Right, bossBarRec.Y - 2, 2, bossBarRec.Height + 4), hudColour);
+                hudSpriteBatch.Draw(blankTexture, new Rectangle(bossBarRec.X - 2, bossBarRec.Y - 2, bossBarRec.Width + 4, 2), hudColour);
+                hudSpriteBatch.Draw(blankTexture, new Rectangle(bossBarRec.Left - 2, bossBarRec.Bottom, bossBarRec.Width + 4, 2), hudColour);
 
                 // bar itself
-                testSpriteBatch.Draw(hudText, new Rectangle(tempBarRec2.X, tempBarRec2.Bottom - (bossHealth * tempBarRec2.Height / 100), tempBarRec2.Width, bossHealth * tempBarRec2.Height / 100), bossBarColor);
+                hudSpriteBatch.Draw(blankTexture, new Rectangle(bossBarRec.X, bossBarRec.Bottom - (bossHealth * bossBarRec.Height / 100), bossBarRec.Width, bossHealth * bossBarRec.Height / 100), bossBarColor);
 
             }
 
@@ -965,13 +940,13 @@ namespace JoustingGame
 
                 // The banner is five times wider than it is tall and fits within the safe-area
                 // width minus 20.
-                testSpriteBatch.Draw(levelComplete, new Rectangle(titleSafeArea.X + 10, titleSafeArea.Y + 30, titleSafeArea.Width - 20, (titleSafeArea.Width - 20) / 5), Color.White);
-                testSpriteBatch.DrawString(courier, textLeft, new Vector2(titleSafeArea.Center.X -20, titleSafeArea.Y + 40 + ((titleSafeArea.Width - 20) / 5)), hudColour);
-                testSpriteBatch.DrawString(courier, textRight, new Vector2(titleSafeArea.Center.X + 170, titleSafeArea.Y + 40 + ((titleSafeArea.Width - 20) / 5)), hudColour);
+                hudSpriteBatch.Draw(levelComplete, new Rectangle(titleSafeArea.X + 10, titleSafeArea.Y + 30, titleSafeArea.Width - 20, (titleSafeArea.Width - 20) / 5), Color.White);
+                hudSpriteBatch.DrawString(hudFont, textLeft, new Vector2(titleSafeArea.Center.X -20, titleSafeArea.Y + 40 + ((titleSafeArea.Width - 20) / 5)), hudColour);
+                hudSpriteBatch.DrawString(hudFont, textRight, new Vector2(titleSafeArea.Center.X + 170, titleSafeArea.Y + 40 + ((titleSafeArea.Width - 20) / 5)), hudColour);
                 
             }
 
-            testSpriteBatch.End();
+            hudSpriteBatch.End();
         }
 
         /// <summary>
