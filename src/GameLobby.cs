@@ -26,7 +26,7 @@ namespace JoustingGame
         /// Frames spent moving the knight icon from the previous marker to the current one. It
         /// counts 0 to 60 and is reset to 0 each time level advances.
         /// </summary>
-        int moveCouner = 0;
+        int moveCounter = 0;
 
         private GameplayScreen gamePlayScreen;
 
@@ -105,46 +105,46 @@ namespace JoustingGame
                 if (level == 1 &&
                     ScreenManager.level1.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                 }
 
                 if (level == 2 &&
                     ScreenManager.level2.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                 }
 
                 if (level == 3 &&
                     ScreenManager.level3.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                 }
 
                 if (level == 4 &&
                     ScreenManager.level4.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                 }
                 if (level == 5 &&
                     ScreenManager.level5.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                 }
                 if (level == 6 &&
                     ScreenManager.level6.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                 }
                 if (level == 7 &&
                     ScreenManager.level7.state == 4) //post game
                 {
-                    moveCouner = 0;
+                    moveCounter = 0;
                     level++;
                     // Only the last stage changes the entry text. Stages 1 to 6 leave "Start Next
                     // Level" in place.
@@ -152,8 +152,8 @@ namespace JoustingGame
                 }
                 // Capping at 60 keeps the interpolation weights within 0..60, so the icon stops
                 // exactly on the current marker.
-                if (moveCouner < 60)
-                    moveCouner++;
+                if (moveCounter < 60)
+                    moveCounter++;
             }
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
         }
@@ -442,14 +442,14 @@ namespace JoustingGame
 
             //calculate the postion of the marker on the map using number
             //from the marker arrays
-            int screenX = (markerX[level] * moveCouner +
+            int screenX = (markerX[level] * moveCounter +
                 markerX[level - 1] *
-                (60 - moveCouner)) * viewport.Width / 6000;
-            // The same blend on the vertical axis. With level 1 and moveCouner 60 on a height of
+                (60 - moveCounter)) * viewport.Width / 6000;
+            // The same blend on the vertical axis. With level 1 and moveCounter 60 on a height of
             // 720: 44*60*720/6000 = 316.
-            int screenY = (markerY[level] * moveCouner + 
+            int screenY = (markerY[level] * moveCounter + 
                 markerY[level - 1] * 
-                (60 - moveCouner))  * viewport.Height / 6000;
+                (60 - moveCounter))  * viewport.Height / 6000;
 
             spriteBatch.Draw(map, fullscreen, Color.White);
             spriteBatch.Draw(knightIcon,

@@ -17,7 +17,7 @@ namespace JoustingGame
 
         // Scenery models
         Model StoneLargeHouse;
-        Model StoneMeiumHouse1;
+        Model StoneMediumHouse1;
         Model StoneSmallCottage;
         Model StoneSmallChurch;
         Model tree1;
@@ -59,7 +59,7 @@ namespace JoustingGame
 
 
             StoneLargeHouse = Game.Content.Load<Model>("Models\\Scenery\\StoneLargeHouse");
-            StoneMeiumHouse1 = Game.Content.Load<Model>("Models\\Scenery\\StoneMediumHouse1");
+            StoneMediumHouse1 = Game.Content.Load<Model>("Models\\Scenery\\StoneMediumHouse1");
             StoneSmallChurch = Game.Content.Load<Model>("Models\\Scenery\\StoneSmallChurch");
             StoneSmallCottage = Game.Content.Load<Model>("Models\\Scenery\\StoneSmallCottage");
             tree1 = Game.Content.Load<Model>("Models\\Scenery\\treeGroup1");

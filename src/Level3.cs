@@ -24,7 +24,7 @@ namespace JoustingGame
         OpenableFort fort;
         Boss3 boss;
 
-        Model forrest;
+        Model forest;
 
         bool[] towerHit = new bool[6];
 

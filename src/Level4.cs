@@ -66,7 +66,7 @@ namespace JoustingGame
 
                 throw new InvalidOperationException(message);
             }
-            // Group indices are shared by checkTreeColision and the sector lists in DrawLevel. The
+            // Group indices are shared by checkTreeCollision and the sector lists in DrawLevel. The
             // Y values are fixed here and not read from the heightmap.
             treeGroupPosses[0] = new Vector3(78, -352, 1427);
             treeGroupPosses[1] = new Vector3(-96, -242, 2130);
@@ -172,7 +172,7 @@ namespace JoustingGame
                     bowmen2.playHit = false;
                     myKnight.hit();
                 }
-                checkTreeColision(0);
+                checkTreeCollision(0);
                 // Before moving on, set() places each enemy group for the next sector. Calling it
                 // after sector++ would let that block update them at their old positions for one
                 // frame.
@@ -208,8 +208,8 @@ namespace JoustingGame
                     // Ghost riders sit 6.5 above the terrain, 1 higher than swordsmen.
                     ghostRiders.pos[i].Y = heightMapInfo.GetHeight(posOnLandscape(ghostRiders.pos[i])) + 6.5f;
                 }
-                checkTreeColision(1);
-                checkTreeColision(4);
+                checkTreeCollision(1);
+                checkTreeCollision(4);
                 if (knightPos.Z > 3080f) {
                     bowmen1.set(4, 3);
                     bowmen2.set(4, 4);
@@ -220,13 +220,13 @@ namespace JoustingGame
             if (sector == 3)
             {
                 // Group 4's last two trunks, at 3081 and 3141, lie past the sector's start.
-                checkTreeColision(4);
+                checkTreeCollision(4);
                 // Groups 2, 3 and 5 are only tested once Z passes 4040. The lowest of their trunks
                 // is group 3's first trunk, at 4048.
                 if (knightPos.Z > 4040f) {
-                    checkTreeColision(2);
-                    checkTreeColision(3);
-                    checkTreeColision(5);
+                    checkTreeCollision(2);
+                    checkTreeCollision(3);
+                    checkTreeCollision(5);
                 }
                 bowmen1.Update(gameTime, knightPos, projectilePos, projectileDirection, ref health, ref score);
                 if (bowmen1.playHit)
@@ -260,8 +260,8 @@ namespace JoustingGame
                 }
             }
             if (sector == 4) {
-                checkTreeColision(6);
-                checkTreeColision(7);
+                checkTreeCollision(6);
+                checkTreeCollision(7);
                 ghostRiders.Update(gameTime, knightPos, projectilePos, projectileDirection, ref health, ref score);
                 if (ghostRiders.playHit)
                 {
@@ -318,9 +318,9 @@ namespace JoustingGame
                 {
                     ghostRiders.pos[i].Y = heightMapInfo.GetHeight(posOnLandscape(ghostRiders.pos[i])) + 6.5f;
                 }
-                checkTreeColision(8);
-                checkTreeColision(9);
-                checkTreeColision(10);
+                checkTreeCollision(8);
+                checkTreeCollision(9);
+                checkTreeCollision(10);
                 if (knightPos.Z > 6915) {
                     sector++;
                 }
@@ -411,7 +411,7 @@ namespace JoustingGame
             }
             base.Update(gameTime);
         }
-        void checkTreeColision(int groupNumber)
+        void checkTreeCollision(int groupNumber)
         {
             Vector3 treeTrunkPos = new Vector3();
             treeTrunkPos.X = treeGroupPosses[groupNumber].X;
@@ -471,11 +471,11 @@ namespace JoustingGame
         {
             // The moon follows the camera in X and Z at a fixed height of -310, so it never gets
             // closer as the rider moves.
-            Vector3 cen = new Vector3();
-            cen.X = cameraPos.X;
-            cen.Y = -310f;
-            cen.Z = cameraPos.Z;
-            drawPart(moon, cen, 3.14f);
+            Vector3 moonPos = new Vector3();
+            moonPos.X = cameraPos.X;
+            moonPos.Y = -310f;
+            moonPos.Z = cameraPos.Z;
+            drawPart(moon, moonPos, 3.14f);
             bonusTargets.draw(cameraPos, cameraLookAt, aspectRatio);
             swordsmen1.draw(cameraPos, cameraLookAt, aspectRatio);
             bowmen1.draw(cameraPos, cameraLookAt, aspectRatio);

@@ -43,7 +43,7 @@ namespace JoustingGame
         float gatewayOffset = 240;
         int healthAdder = 0;
 
-        bool incrimentNote;
+        bool incrementNote;
         int noteIndex;
 
         Boss7a boss;
@@ -76,7 +76,7 @@ namespace JoustingGame
 
         bool hitW;
 
-        int tempInt = 0;
+        int frameCounter = 0;
 
         float terrainAlpha;
 
@@ -343,7 +343,7 @@ namespace JoustingGame
             targetStonesActive = false;
             shieldUp = true;
 
-            incrimentNote = false;
+            incrementNote = false;
             noteIndex = 0;
 
             lightSharedModels();
@@ -359,12 +359,13 @@ namespace JoustingGame
         public override void Update(GameTime gameTime)
         {
 
-            // tempInt wraps back to 0 once it passes 300, so it always stays in the range 0..300.
-            tempInt++;
+            // frameCounter wraps back to 0 once it passes 300, so it always stays in the range
+            // 0..300.
+            frameCounter++;
 
-            if( tempInt > 300 )
+            if( frameCounter > 300 )
             {
-                tempInt=0;
+                frameCounter=0;
             }
 
             if( sector < 17 )
@@ -790,7 +791,7 @@ namespace JoustingGame
                         else
                         {
                             noteIndex = 0;
-                            incrimentNote = false;
+                            incrementNote = false;
                         }
 
                         // Each stone the knight has passed is moved 180 units ahead. With three
