@@ -603,10 +603,10 @@ namespace JoustingGame
             }
             if (sector == 3)
             {
-                drawHouse(church, new Vector3(-73, -547, 6330), (float)0);
+                drawHouse(church, new Vector3(-73, -547, 6330), 0);
                 drawHouse(mediumHouse, new Vector3(-285, -584, 6462), (float)Math.PI);
                 drawHouse(cottage, new Vector3(-8, -555, 6462), (float)-Math.PI / 2);
-                drawHouse(cottage, new Vector3(-18, -577, 6166), (float)0);
+                drawHouse(cottage, new Vector3(-18, -577, 6166), 0);
                 drawHouse(cottage, new Vector3(-260, -574, 6133), (float)Math.PI);
 
                 //walls

@@ -597,7 +597,7 @@ namespace JoustingGame
                     sector++;
                 }
 
-                activeBossPos.X = (float)0;
+                activeBossPos.X = 0;
                 activeBossPos.Z = knightPos.Z + 150;
                 activeBossPos.Y = -378 - 12;
 
@@ -606,7 +606,7 @@ namespace JoustingGame
             }
             else if (sector == 9 || sector == 11 || sector == 13)
             {
-                activeBossPos.X = (float)0;
+                activeBossPos.X = 0;
                 activeBossPos.Z = knightPos.Z + 150;
                 activeBossPos.Y = -378 - 12;
 
@@ -839,7 +839,7 @@ namespace JoustingGame
             {
                 animationPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.Identity);
 
-                activeBossPos.X = (float)0;
+                activeBossPos.X = 0;
                 activeBossPos.Z = knightPos.Z + 150;
                 activeBossPos.Y = -378 - 12;
 
@@ -927,7 +927,7 @@ namespace JoustingGame
             {
                 animationPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.Identity);
 
-                activeBossPos.X = (float)0;
+                activeBossPos.X = 0;
                 activeBossPos.Z = knightPos.Z + 150;
                 activeBossPos.Y = -378 - 12;
 
@@ -961,7 +961,7 @@ namespace JoustingGame
             {
                 animationPlayer.Update(gameTime.ElapsedGameTime, true, Matrix.Identity);
 
-                activeBossPos.X = (float)0;
+                activeBossPos.X = 0;
                 activeBossPos.Z = knightPos.Z + 150;
                 activeBossPos.Y = -378 - 12;
 

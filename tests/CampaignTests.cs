@@ -72,7 +72,7 @@ namespace JoustingGame.Tests
             Assert.Equal(new[] { "Start Next Level", "Controls", "Quit" }, game.Entries(lobby));
             game.Frames(60);
             Assert.Equal(1, LobbyLevel(lobby));
-            Assert.Equal(60, game.Do(() => GameHarness.Field<int>(lobby, "moveCouner")));
+            Assert.Equal(60, game.Do(() => GameHarness.Field<int>(lobby, "moveCounter")));
 
             game.Press(GameHarness.Down);
             game.Press(GameHarness.A);
@@ -110,10 +110,10 @@ namespace JoustingGame.Tests
             game.Press(GameHarness.Start);
             game.WaitFor<GameLobby>();
             Assert.Equal(2, LobbyLevel(lobby));
-            int moved = game.Do(() => GameHarness.Field<int>(lobby, "moveCouner"));
+            int moved = game.Do(() => GameHarness.Field<int>(lobby, "moveCounter"));
             Assert.InRange(moved, 1, 59);
             game.Frames(70);
-            Assert.Equal(60, game.Do(() => GameHarness.Field<int>(lobby, "moveCouner")));
+            Assert.Equal(60, game.Do(() => GameHarness.Field<int>(lobby, "moveCounter")));
 
             game.Press(GameHarness.A);
             game.WaitFor<GameplayScreen>();
