@@ -629,7 +629,6 @@ namespace JoustingGame
                 mesh.Draw();
             }
 
-            Matrix[] transformsShield = new Matrix[shield.Bones.Count];
             shield.CopyAbsoluteBoneTransformsTo(transforms);
 
             // Each shield is drawn at 0.3 scale only until it is hit. Hit flags are cleared only

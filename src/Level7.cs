@@ -1137,7 +1137,7 @@ namespace JoustingGame
         public void DrawLevel()
         {
             aspectRatio = (float)Game.GraphicsDevice.Viewport.Width /
-                (float)Game.GraphicsDevice.Viewport.Height;
+                Game.GraphicsDevice.Viewport.Height;
 
 
             drawPart(skyDome, cameraPos, skyDomeRot);

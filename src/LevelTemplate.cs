@@ -534,7 +534,7 @@ namespace JoustingGame
         /// </summary>
         protected void sharedDraw()
         {
-            aspectRatio = (float)(Game.GraphicsDevice.Viewport.Width) / (float)(Game.GraphicsDevice.Viewport.Height);
+            aspectRatio = (float)(Game.GraphicsDevice.Viewport.Width) / Game.GraphicsDevice.Viewport.Height;
 
             drawLandscape();
 

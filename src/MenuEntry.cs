@@ -107,7 +107,6 @@ namespace JoustingGame
 			// Color follows isSelected directly, so the highlight switches at once, with no
 			// blending.
 			Color color = isSelected ? Color.Tomato : Color.SaddleBrown;
-            double time = gameTime.TotalGameTime.TotalSeconds;
 
             float scale = 1;
  

@@ -213,8 +213,6 @@ namespace JoustingGame
             else
             {
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-                Rectangle fullscreen =
-                    new Rectangle(0, 0, viewport.Width, viewport.Height);
 
                 SpriteBatch spriteBatchB = ScreenManager.SpriteBatch;
 
