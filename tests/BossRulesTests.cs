@@ -263,6 +263,10 @@ namespace JoustingGame.Tests
             {
                 level.reset();
                 GameHarness.SetField(level, "sector", 7);
+                // reset leaves the attack cycle where an earlier ride left it: start on a fireball.
+                level.attackMode = 0;
+                level.attackCounter = 0;
+                GameHarness.SetField(level, "hitW", false);
                 Action ride = () =>
                 {
                     level.knightPos.X = 40;
